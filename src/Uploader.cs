@@ -6,16 +6,12 @@ using SMLite.Models;
 
 using SMCore.Utility.Converters.Units.Models;
 
-using UMKBRequests.Modelling.Semantic;
-
 using UMKBCoreAPI;
 using UMKBCoreAPI.Interfaces;
-using UMKBCoreAPI.Models.Api.Requests.Uploader;
 using UMKBCoreAPI.Models.Api.Requests.Shared;
 
 using UMUploadFormalizedData.Core.Models;
 using UMUploadFormalizedData.Core.Models.Interfaces;
-using UMUploadFormalizedData.Core.Models.Process.Manages;
 using UMUploadFormalizedData.Core.Models.Process.Filter;
 using UMUploadFormalizedData.Core.Models.Extensions.Modelling;
 using UMUploadFormalizedData.Core.Models.Cache;

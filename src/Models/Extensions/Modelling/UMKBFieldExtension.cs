@@ -1,5 +1,4 @@
 using UMKBCoreAPI.Models.Api.Requests.Shared;
-using UMUploadFormalizedData.Core.Models.Extensions.Shared;
 using UMUploadFormalizedData.Model.Models.Enums;
 using UMUploadFormalizedData.Model.Models.ValueDataContainer;
 

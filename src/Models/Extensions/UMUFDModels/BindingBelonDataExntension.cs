@@ -36,11 +36,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
             // Zero and values above one share the forward direction, so only exactly 1 reverses
             // the edge.
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     belonAField, belonBField, ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     belonBField, belonAField, ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             // Reached only when Value_A is negative; it can be reached only if Value_A's type
@@ -55,11 +55,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         public static FieldsUMKB GetEdge(this BindingBelonData bindingBelonData, UMKBFieldExtension _umkbFieldExtension, Belon beloidEdge, Belon bindingTypeEdge, UpdateBelonData updateBelonDataA, FieldsUMKB belonBField, ref int counter, string value_a, string value_b, string value_c, string value_d)
         {
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     updateBelonDataA.LibId.Lib.ToString(), updateBelonDataA.LibId.Id.ToString(), belonBField, ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     belonBField, updateBelonDataA.LibId.Lib.ToString(), updateBelonDataA.LibId.Id.ToString(), ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             throw new Exception($"Could not define binding type value_a for: {bindingTypeEdge.ULongId.ToString()}");
@@ -71,12 +71,12 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         public static FieldsUMKB GetEdge(this BindingBelonData bindingBelonData, UMKBFieldExtension _umkbFieldExtension, Belon beloidEdge, Belon bindingTypeEdge, UpdateBelonData updateBelonDataA, UpdateBelonData updateBelonDataB, ref int counter, string value_a, string value_b, string value_c, string value_d)
         {
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     updateBelonDataA.LibId.Lib.ToString(), updateBelonDataA.LibId.Id.ToString(), updateBelonDataB.LibId.Lib.ToString(), updateBelonDataB.LibId.Id.ToString(),
                     ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     updateBelonDataB.LibId.Lib.ToString(), updateBelonDataB.LibId.Id.ToString(), updateBelonDataA.LibId.Lib.ToString(), updateBelonDataA.LibId.Id.ToString(),
                     ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
@@ -90,11 +90,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         public static FieldsUMKB GetEdge(this BindingBelonData bindingBelonData, UMKBFieldExtension _umkbFieldExtension, Belon beloidEdge, Belon bindingTypeEdge, FieldsUMKB belonAField, UpdateBelonData updateBelonData, ref int counter, string value_a, string value_b, string value_c, string value_d)
         {
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     belonAField, updateBelonData.LibId.Lib.ToString(), updateBelonData.LibId.Id.ToString(), ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     updateBelonData.LibId.Lib.ToString(), updateBelonData.LibId.Id.ToString(), belonAField, ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             throw new Exception($"Could not define binding type value_a for: {bindingTypeEdge.ULongId.ToString()}");
@@ -107,11 +107,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         public static FieldsUMKB GetEdge(this BindingBelonData bindingBelonData, UMKBFieldExtension _umkbFieldExtension, Belon beloidEdge, Belon bindingTypeEdge, FieldsUMKB belonAField, LibId libId, ref int counter, string value_a, string value_b, string value_c, string value_d)
         {
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     belonAField, libId.Lib.ToString(), libId.Id.ToString(), ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     libId.Lib.ToString(), libId.Id.ToString(), belonAField, ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             throw new Exception($"Could not define binding type value_a for: {bindingTypeEdge.ULongId.ToString()}");
@@ -123,11 +123,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         public static FieldsUMKB GetEdge(this BindingBelonData bindingBelonData, UMKBFieldExtension _umkbFieldExtension, Belon beloidEdge, Belon bindingTypeEdge, UpdateBelonData updateBelonData, LibId libId, ref int counter, string value_a, string value_b, string value_c, string value_d)
         {
             if (bindingTypeEdge.Value_A == 0 || bindingTypeEdge.Value_A > 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                      updateBelonData.LibId.Lib.ToString(), updateBelonData.LibId.Id.ToString(), libId.Lib.ToString(), libId.Id.ToString(), ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             if (bindingTypeEdge.Value_A == 1)
-                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), bindingBelonData.Mode, beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
+                return _umkbFieldExtension.AddEdge(UMKBFieldExtension.GetAction(bindingBelonData.Action), (int)bindingBelonData.Mode, (ushort)beloidEdge.IdB.Id, bindingTypeEdge.IdB.Id.ToString(),
                     libId.Lib.ToString(), libId.Id.ToString(), updateBelonData.LibId.Lib.ToString(), updateBelonData.LibId.Id.ToString(), ref counter, bindingBelonData.Code, value_a, value_b, value_c, value_d);
 
             throw new Exception($"Could not define binding type value_a for: {bindingTypeEdge.ULongId.ToString()}");

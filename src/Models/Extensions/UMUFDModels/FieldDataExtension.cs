@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using SMCore.Utility;
-using SMLite.Extensions.Query;
 using SMLite.Models;
 using UMKBCoreAPI.Models.Api.Requests.Shared;
-using UMKBRequests.Models.Extensions.Requests;
 using UMUploadFormalizedData.Core.Methods;
 using UMUploadFormalizedData.Core.Models.Cache;
 using UMUploadFormalizedData.Core.Models.Extensions.Modelling;

@@ -5,11 +5,9 @@ using UMUploadFormalizedData.Core.Models.Extensions;
 using UMUploadFormalizedData.Model.Models;
 using UMUploadFormalizedData.Model.Models.Interfaces;
 using SMLite.Models;
-using static UMKBCoreAPI.Models.Id;
 using System.Collections.Concurrent;
 using UMUploadFormalizedData.Core.Models.UMKB.Request;
 using System.Xml.Serialization;
-using UMKBCoreAPI.Models.Response;
 using System.Xml.Schema;
 using SMCore.Utility;
 
