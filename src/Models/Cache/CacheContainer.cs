@@ -357,8 +357,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             graph.value_a, graph.value_b, graph.value_c, graph.value_d
                         );
 
-                        // Level 1970 links a seroid to its type. Types from library 911 are also
-                        // kept as Levels, and GetDefaultLibLevel later searches these links.
+                        // Level 1970 links a seroid to its type. For types from library 911 the
+                        // link itself is kept in Levels, as GetDefaultLibLevel returns such links,
+                        // so a create with an explicit level reads the level from its IdB.
                         if (graph.level == 1970)
                         {
                             if (!EdgesToSeronTypes.ContainsKey(graph.id))
@@ -375,7 +376,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                                 LibId.ExtractLibFromULongId(graph.idb) == 911 &&
                                 !Levels.ContainsKey(graph.idb))
                             {
-                                Levels.Add(graph.idb, seroid_create);
+                                Levels.Add(graph.idb, edge_from_seroid_create);
                             }
                         }
                         else if (graph.level == 1978)
@@ -443,9 +444,8 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         {
             #region OntologyTools
 
-            // This guard tests WriteDataInSections, but the request is built from OntologyTools,
-            // which step 1 already filled.
-            if (WriteDataInSections.Keys.Count > 0)
+            // Guarded by OntologyTools, the map the request is built from; step 1 fills it.
+            if (OntologyTools.Keys.Count > 0)
             {
                 UMKBRequests.Responses.UMKB.PlexusLongId plex = transmitter.GetSemantic(new UMKBRequests.Requests.UMKB.SettingGraph
                 {

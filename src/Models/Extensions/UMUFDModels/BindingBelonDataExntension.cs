@@ -171,9 +171,8 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                 value_c = ToDBDoubleType(bindingBelonData.ValueC);
             else
             {
-                // C also falls back to GetDefaultValueB, so when C is missing it gets the same
-                // default string as B.
-                Belon belon = cacheContainer.GetDefaultValueB(ontologyTool);
+                // The fallback for C is the tool's own default C.
+                Belon belon = cacheContainer.GetDefaultValueC(ontologyTool);
                 if (belon != null && belon.Value_B != null)
                     value_c = ToDBDoubleType(belon.Value_B);
             }
@@ -182,9 +181,8 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                 value_d = ToDBDoubleType(bindingBelonData.ValueD);
             else
             {
-                // D also falls back to GetDefaultValueB; with all three missing, B, C and D all
-                // end up with that one value.
-                Belon belon = cacheContainer.GetDefaultValueB(ontologyTool);
+                // The fallback for D is the tool's own default D.
+                Belon belon = cacheContainer.GetDefaultValueD(ontologyTool);
                 if (belon != null && belon.Value_B != null)
                     value_d = ToDBDoubleType(belon.Value_B);
             }
