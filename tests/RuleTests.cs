@@ -148,6 +148,25 @@ namespace UMUploadFormalizedData.Tests
         }
 
         [Fact]
+        public void StoredValueFilter_LetsAnUpdateRemoveAStoredLink()
+        {
+            InMemoryKnowledgeBase knowledgeBase = Setup.LoadSeed();
+            Uploader uploader = Setup.NewUploader(knowledgeBase);
+            CreateBelonData hare = Setup.Animal("hare", new string[0]);
+            hare.BindingBelonDatas.Add(Setup.LinkTo(102, 2));
+            uint hareId = (uint)uploader.Upload(Setup.RequestOf(hare)).Reports[1].log[0].id;
+            SettingGraph graph = new SettingGraph { libid = new List<string> { LibId.GetULongId(101, hareId).ToString() }, deep = 1 };
+            var (lib, id) = LibId.ParseULongId(knowledgeBase.GetSemantic(graph).graph.Single(row => row.type == 0).id);
+            UpdateBelonData update = Setup.Update(101, hareId);
+            update.BindingBelonDatas.Add(new RemoveBindingBelonData { LibId = new LibId { Lib = lib, Id = id } });
+
+            var response = uploader.Upload(Setup.RequestOf(update));
+
+            Assert.Equal(200, response.Alert.code);
+            Assert.DoesNotContain(knowledgeBase.GetSemantic(graph).graph, row => row.type == 0);
+        }
+
+        [Fact]
         public void ModellingAlertOtherThan200_GivesA500AlertCarryingItsMessage()
         {
             Uploader uploader = Setup.NewUploader(Setup.LoadSeed());

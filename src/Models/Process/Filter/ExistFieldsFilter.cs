@@ -62,7 +62,7 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
 
             if (changeBelonData.BindingBelonDatas.Count > 0)
             {
-                foreach (BindingBelonData bindingBelondata in changeBelonData.BindingBelonDatas)
+                foreach (BindingBelonData bindingBelondata in changeBelonData.BindingBelonDatas.OfType<BindingBelonData>())
                 {
                     if (bindingBelondata.Belon is ChangeBelonData changeBindingBelonData)
                     {

@@ -3,7 +3,7 @@
 namespace SMCore.Modeling.Models
 {
     /// <summary>
-    /// The log entry of one modelling operation: library and combined id of the object it touched.
+    /// The log entry of one modelling operation: library and local id of the object it touched.
     /// </summary>
     public class Logsrept
     {
