@@ -126,8 +126,9 @@ namespace UMUploadFormalizedData.Tests
             Assert.True(ParseUtils.TryToDoubleFloat("1,5", out double russian));
             Assert.True(ParseUtils.TryToDoubleFloat("2.5", out double english));
             Assert.True(ParseUtils.TryToDateTime("01.02.2020", out DateTime date));
+            Assert.True(ParseUtils.TryToDoubleNumber("1,5", out double russianNumber));
 
-            Assert.Equal((1.5, 2.5, new DateTime(2020, 2, 1)), (russian, english, date));
+            Assert.Equal((1.5, 2.5, new DateTime(2020, 2, 1), 1.5), (russian, english, date, russianNumber));
         }
     }
 }

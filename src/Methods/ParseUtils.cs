@@ -21,7 +21,7 @@ namespace UMUploadFormalizedData.Core.Methods
         /// </summary>
         public static bool TryToDoubleCustom(this string text, out double result) => double.TryParse(text, NumberStyles.Any, DoubleInfo, out result);
 
-        public static CultureInfo USCultureInfo = new CultureInfo("us-US");
+        public static CultureInfo USCultureInfo = new CultureInfo("en-US");
         public static CultureInfo ENCultureInfo = new CultureInfo("en-US");
         public static CultureInfo RuCultureInfo = new CultureInfo("ru-RU");
 
@@ -47,9 +47,9 @@ namespace UMUploadFormalizedData.Core.Methods
         public static bool TryToDoubleNumber(string value, out double dvalue)
         {
             // Если парсится с домашней ЕН, то возвращаем true
-            var result = double.TryParse(value, NumberStyles.Number, ENCultureInfo, out dvalue);
-            // Number style allows thousands separators, so "1,5" already succeeds in English as 15
-            // and the Russian attempt never runs.
+            var result = double.TryParse(value, NumberStyles.Number & ~NumberStyles.AllowThousands, ENCultureInfo, out dvalue);
+            // English is read without thousands separators, so "1,5" fails here and parses as 1.5
+            // in Russian instead of 15 in English.
             if (result)
                 return true;
 
