@@ -49,6 +49,14 @@ namespace UMUploadFormalizedData.Tests
             Assert.Equal(new[] { 101910UL, 102910UL }, uploader.CacheContainer.Seroids.Keys.OrderBy(id => id));
             Assert.Equal(new[] { "mass", "colour", "born", "size", "wild", "about", "area" }, uploader.CacheContainer.FieldCodes.Values);
             Assert.Equal(34, uploader.CacheContainer.Fields[13912].Level);
+
+            // The folder's link to the script also names the folder as parent, so both script
+            // steps file the script under it.
+            InMemoryKnowledgeBase knowledgeBase = Setup.LoadSeed();
+            knowledgeBase.Modelling(new List<UMKBRequests.FieldsUMKB> { new UMKBRequests.FieldsUMKB { Model = "bel", Action = "updat", Lib = 86, Id = 301, ParentId = "251" } });
+            Uploader parented = Setup.NewUploader(knowledgeBase);
+            Assert.Equal(251086UL, parented.CacheContainer.Scripts[252086].Parrent.ULongId);
+            Assert.Equal(7, parented.CacheContainer.FieldCodes.Count);
         }
 
         [Fact]

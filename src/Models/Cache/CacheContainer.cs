@@ -901,14 +901,13 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     ParrentBelons.Add(id_parrent.Value, childs);
                 }
 
-                // Add throws if the same id is added under a parent twice. The same happens in
-                // ChieldBelons if a node is added again with any parent. A script that shows up in
-                // both GetScripts and SetScriptParrents with a parent_id would therefore throw.
-                childs.Add(id, belon);
+                // A node added again with a parent (a script found by both GetScripts and
+                // SetScriptParrents) replaces its earlier entries here and in ChieldBelons.
+                childs[id] = belon;
 
                 #endregion
 
-                ChieldBelons.Add(id, belon_parrent);
+                ChieldBelons[id] = belon_parrent;
             }
         }
 
