@@ -97,6 +97,34 @@ namespace UMUploadFormalizedData.Tests
         }
 
         [Fact]
+        public void ToolLookup_AToolWithoutBindingTypeScannedBeforeAFullMatchLeavesTheFullMatchFound()
+        {
+            InMemoryKnowledgeBase knowledgeBase = Setup.LoadSeed();
+            // Two animal-to-animal tools: 913:3 has no binding-type link (1975), 913:4 has one.
+            List<UMKBRequests.FieldsUMKB> tools = new List<UMKBRequests.FieldsUMKB>();
+            uint linkId = 50;
+            foreach (uint tool in new[] { 3U, 4U })
+            {
+                tools.Add(new UMKBRequests.FieldsUMKB { Model = "bel", Action = "add", Lib = 913, Id = tool, Level = "1971" });
+                foreach (string level in new[] { "1972", "1973", "1974" })
+                {
+                    tools.Add(new UMKBRequests.FieldsUMKB { Model = "bel", Action = "add", Lib = 913, Id = linkId++, Level = level, LibA = "913", IdA = tool.ToString(), LibB = "910", IdB = "101" });
+                }
+            }
+            tools.Add(new UMKBRequests.FieldsUMKB { Model = "bel", Action = "add", Lib = 913, Id = linkId, Level = "1975", LibA = "913", IdA = "4", LibB = "911", IdB = "1500", ValueA = "0" });
+            knowledgeBase.Modelling(tools);
+            Uploader uploader = Setup.NewUploader(knowledgeBase);
+            CreateBelonData animal = Setup.Animal("cub", new string[0]);
+            BindingBelonData throughLib = Setup.LinkTo(101, 7);
+            throughLib.Lib = 101;
+            animal.BindingBelonDatas.AddRange(new IBinding[] { Setup.LinkTo(101, 7), throughLib });
+
+            var links = Links(Preview(uploader, animal)).Select(link => (link.Level, link.LibB, link.IdB));
+
+            Assert.Equal(new[] { ("1500", "101", "7"), ("1500", "101", "7") }, links);
+        }
+
+        [Fact]
         public void LinkValues_ExplicitValuesWinAndMissingOnesTakeTheToolsOwnDefaults()
         {
             Uploader uploader = Setup.NewUploader(Setup.LoadSeed());

@@ -1156,11 +1156,10 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             {
                                 ontologyTool = ontologyToolKey;
 
-                                // Stores the hit under "{lib}_{libA}_{libB}". Dictionary.Add
-                                // throws if the key already exists, for example when an earlier
-                                // pass stored this same key as a rest key. The exception is not
-                                // caught here.
-                                SearchBelonCache.Add(cacheKey, ontologyTool);
+                                // Stores the hit under "{lib}_{libA}_{libB}", replacing a rest
+                                // key that an earlier tool of this scan, or an earlier call,
+                                // stored under this same key.
+                                SearchBelonCache[cacheKey] = ontologyTool;
 
                                 break;
                             }
@@ -1252,9 +1251,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                                 {
                                     ontologyTool = ontologyToolKey;
 
-                                    // Add throws if this key was already stored as a rest key by
-                                    // an earlier call.
-                                    SearchBelonCache.Add(cacheKey, ontologyTool);
+                                    // Replaces a rest key that an earlier tool of this scan, or
+                                    // an earlier call, stored under this key.
+                                    SearchBelonCache[cacheKey] = ontologyTool;
 
                                     break;
                                 }
