@@ -302,7 +302,7 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                 = new Dictionary<ulong, List<UpdateBelonDataDatas>>();
 
             // Each field owner is filed under its request key. Owners that share a key share one
-            // row of every response. Each key is added to a type's request list only when the
+            // row of every response. Each key is added to a type's request list once, when an
             // owner has fields of that type.
             foreach (var updateBelonDatas in dataContainer.Fields.Keys)
             {
@@ -321,22 +321,22 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                 FieldsContainer fieldContainer = dataContainer.Fields[updateBelonDatas];
                 ulong ulongId = updateBelonDatas.LibId.ULongId;
 
-                if (fieldContainer.ValueFields.Count > 0)
+                if (fieldContainer.ValueFields.Count > 0 && !valueListLibIds.Contains(ulongId))
                     valueListLibIds.Add(ulongId);
 
-                if (fieldContainer.VarCharFields.Count > 0)
+                if (fieldContainer.VarCharFields.Count > 0 && !varCharLibIds.Contains(ulongId))
                     varCharLibIds.Add(ulongId);
 
-                if (fieldContainer.DateFields.Count > 0)
+                if (fieldContainer.DateFields.Count > 0 && !datesLibIds.Contains(ulongId))
                     datesLibIds.Add(ulongId);
 
-                if (fieldContainer.DoubleFields.Count > 0)
+                if (fieldContainer.DoubleFields.Count > 0 && !doublesLibIds.Contains(ulongId))
                     doublesLibIds.Add(ulongId);
 
-                if (fieldContainer.BooleanFields.Count > 0)
+                if (fieldContainer.BooleanFields.Count > 0 && !booleansLibIds.Contains(ulongId))
                     booleansLibIds.Add(ulongId);
 
-                if (fieldContainer.DescriptionFields.Count > 0)
+                if (fieldContainer.DescriptionFields.Count > 0 && !descriptionsLibIds.Contains(ulongId))
                     descriptionsLibIds.Add(ulongId);
 
                 #endregion
