@@ -4,10 +4,18 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using KnowledgeBase;
+using SMCore.Global.Models;
+using SMCore.Utility.Converters.Units.Models;
 using SMLite.Models;
 using UMKBCoreAPI.Models.Api.Requests.Shared;
+using UMKBCoreAPI.Models.Api.Requests.Umkb;
+using UMKBCoreAPI.Models.Api.Responses.Umkb;
 using UMKBRequests.Requests.UMKB;
+using UMKBRequests.Responses.UMKB;
 using UMUploadFormalizedData.Core;
+using UMUploadFormalizedData.Core.Models.Interfaces;
+using UMUploadFormalizedData.Core.Models.UMKB.Request;
+using UMUploadFormalizedData.Example;
 using UMUploadFormalizedData.Model.Models;
 using UMUploadFormalizedData.Model.Models.Interfaces;
 using UMUploadFormalizedData.Model.Models.ValueDataContainer;
@@ -248,6 +256,56 @@ namespace UMUploadFormalizedData.Tests
 
             Assert.Contains("Uploader: Cache is building! Try again later.", output.ToString());
             Assert.Single(uploader.CacheContainer.Scripts);
+        }
+
+        [Fact]
+        public void RebuildCache_ThatFailsAtAStep_KeepsThePreviousCache()
+        {
+            InMemoryKnowledgeBase knowledgeBase = Setup.LoadSeed();
+            CodeListFailingTransmitter transmitter = new CodeListFailingTransmitter(knowledgeBase);
+            Uploader uploader = new Uploader(transmitter, knowledgeBase, new ConsoleLog(), new Converter(knowledgeBase.Units));
+            uploader.BuildCache();
+
+            transmitter.Failing = true;
+            uploader.RebuildCache();
+
+            Assert.Equal(7, uploader.CacheContainer.FieldCodes.Count);
+        }
+
+        /// <summary>
+        /// The example's transmitter, except that once Failing is set the code list answers with
+        /// no alert, which the field-code step reads as a failed request.
+        /// </summary>
+        private class CodeListFailingTransmitter : IUMUFDTransmitter
+        {
+            private readonly StandInTransmitter transmitter;
+
+            public CodeListFailingTransmitter(InMemoryKnowledgeBase knowledgeBase)
+            {
+                transmitter = new StandInTransmitter(knowledgeBase);
+            }
+
+            public bool Failing { get; set; }
+
+            public ResponseModeling Modelling(ModellingRequest modellingRequest)
+            {
+                return transmitter.Modelling(modellingRequest);
+            }
+
+            public PlexusLongId GetSemantic(SettingGraph request)
+            {
+                return transmitter.GetSemantic(request);
+            }
+
+            public AlertsCodes GetCodeList(KeyLibIds request)
+            {
+                return Failing ? new AlertsCodes { alerts = new Alerts { alerts = new List<AlertItem>() } } : transmitter.GetCodeList(request);
+            }
+
+            public ResponseGetBelList GetBelList(RequestGetBelList request)
+            {
+                return transmitter.GetBelList(request);
+            }
         }
 
         /// <summary>

@@ -252,9 +252,10 @@ namespace UMUploadFormalizedData.Core.Models.Cache
             }
             catch (Exception e)
             {
-                // Any failed request ends the build at that step and is only logged. The cache
-                // then stays partly filled and callers are not told.
+                // Any failed request ends the build at that step. It is logged and passed on, so
+                // the uploader keeps its previous cache instead of this partly filled one.
                 logTransmitter.LogException(e, $"Sender: Uploader.{nameof(CacheContainer)}");
+                throw;
             }
         }
 
