@@ -161,7 +161,7 @@ namespace UMUploadFormalizedData.Core
         /// Unless HardAddSatelliteDatas is set, fields that already exist are filtered out of the
         /// request's update data before modelling; forcing skips the filter entirely.
         /// </summary>
-        private void ChekHardAddSatelliteDatas(Request request)
+        private void CheckHardAddSatelliteDatas(Request request)
         {
             if(!request.HardAddSatelliteDatas)
             {
@@ -181,7 +181,7 @@ namespace UMUploadFormalizedData.Core
         {
             try
             {
-                ChekHardAddSatelliteDatas(request);
+                CheckHardAddSatelliteDatas(request);
                 // Uses whatever cache is current at call time; before the first successful
                 // BuildCache this is null.
                 var modService = new ModellingManager(cacheContainer, transmitter, logTransmitter, request.BelonDatas, _umkbFieldExtension);
@@ -208,7 +208,7 @@ namespace UMUploadFormalizedData.Core
         {
             try
             {
-                ChekHardAddSatelliteDatas(request);
+                CheckHardAddSatelliteDatas(request);
                 var modService = new ModellingManager(cacheContainer, transmitter, logTransmitter, request.BelonDatas, _umkbFieldExtension);
                 return new ResponseInfo()
                 {
@@ -229,7 +229,7 @@ namespace UMUploadFormalizedData.Core
         {
             try
             {
-                ChekHardAddSatelliteDatas(request);
+                CheckHardAddSatelliteDatas(request);
                 // The extra true argument is passed only here, when the fields to be modelled are
                 // requested rather than uploaded.
                 var modService = new ModellingManager(cacheContainer, transmitter, logTransmitter, request.BelonDatas, _umkbFieldExtension, true);
