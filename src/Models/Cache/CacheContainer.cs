@@ -236,7 +236,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 //2 отсортировать все скрипты
                 GetScripts();
                 //3 и установить родителей
-                SetScriptParrents();
+                SetScriptParents();
                 //4 прочитать все связи для скриптов
                 GetScriptBindings();
                 //5 прочитать все связи для сенсоров
@@ -715,7 +715,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <summary>
         /// Setting the script parrents
         /// </summary>
-        private void SetScriptParrents()
+        private void SetScriptParents()
         {
             #region Script parrents
 
@@ -817,23 +817,23 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 {
                     ulong id = LibId.GetULongId(913, ontologyTool.Id);
 
-                    ulong? id_parrent = null;
+                    ulong? id_parent = null;
 
                     // Converting a null ParentId with ToString gives an empty string, so only
                     // tools that have a parent are linked. uint.Parse throws if the text is not an
                     // unsigned integer.
                     if (!string.IsNullOrEmpty(ontologyTool.ParentId.ToString()))
                     {
-                        id_parrent = LibId.GetULongId(913, uint.Parse(ontologyTool.ParentId.ToString()));
+                        id_parent = LibId.GetULongId(913, uint.Parse(ontologyTool.ParentId.ToString()));
                     }
 
                     Belon belon = null;
 
-                    Belon belon_parrent = null;
+                    Belon belon_parent = null;
 
                     // ushort.Parse throws for a Level that is not a number between 0 and 65535.
                     // That failure aborts the whole build.
-                    AddBelons(id, ushort.Parse(ontologyTool.Level.ToString()), out belon, ref belon_parrent, id_parrent);
+                    AddBelons(id, ushort.Parse(ontologyTool.Level.ToString()), out belon, ref belon_parent, id_parent);
 
                     if (!this.OntologyTools.ContainsKey(id))
                     {
@@ -852,22 +852,22 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <summary>
         /// Метод добавления (связывающих) белонов в кэш
         /// </summary>
-        private void AddBelons(ulong id, ushort level, out Belon belon, ref Belon belon_parrent, ulong? id_parrent = null)
+        private void AddBelons(ulong id, ushort level, out Belon belon, ref Belon belon_parent, ulong? id_parent = null)
         {
             #region Chiedren
 
             // The parent is created as a placeholder when it is missing. Its Level is filled in
             // later if the parent itself is added.
-            if (id_parrent.HasValue)
+            if (id_parent.HasValue)
             {
-                if (!AllBelons.TryGetValue(id_parrent.Value, out belon_parrent))
+                if (!AllBelons.TryGetValue(id_parent.Value, out belon_parent))
                 {
-                    belon_parrent = new Belon
+                    belon_parent = new Belon
                     {
-                        ULongId = id_parrent.Value
+                        ULongId = id_parent.Value
                     };
 
-                    AllBelons.Add(id_parrent.Value, belon_parrent);
+                    AllBelons.Add(id_parent.Value, belon_parent);
                 }
             }
 
@@ -888,27 +888,27 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 belon.Level = level;
             }
 
-            // belon_parrent is passed by ref. A non-null value coming in without id_parrent would
-            // make id_parrent.Value throw. Callers always pass null.
-            if (belon_parrent != null)
+            // belon_parent is passed by ref. A non-null value coming in without id_parent would
+            // make id_parent.Value throw. Callers always pass null.
+            if (belon_parent != null)
             {
-                belon.Parrent = belon_parrent;
+                belon.Parrent = belon_parent;
 
                 #region Parrents
 
-                if (!ParrentBelons.TryGetValue(id_parrent.Value, out Dictionary<ulong, Belon> childs))
+                if (!ParrentBelons.TryGetValue(id_parent.Value, out Dictionary<ulong, Belon> childs))
                 {
                     childs = new Dictionary<ulong, Belon>();
-                    ParrentBelons.Add(id_parrent.Value, childs);
+                    ParrentBelons.Add(id_parent.Value, childs);
                 }
 
                 // A node added again with a parent (a script found by both GetScripts and
-                // SetScriptParrents) replaces its earlier entries here and in ChieldBelons.
+                // SetScriptParents) replaces its earlier entries here and in ChieldBelons.
                 childs[id] = belon;
 
                 #endregion
 
-                ChieldBelons[id] = belon_parrent;
+                ChieldBelons[id] = belon_parent;
             }
         }
 
@@ -940,11 +940,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// Метод добавления (обрабатывающих) белонов в кэш
         /// </summary>
         private void AddBelons(ulong id, ushort level, ulong ida, ushort levela, ulong idb, ushort levelb, out Belon belon, out Belon belon_a, out Belon belon_b,
-            ref Belon belon_parrent,
-            ulong? id_parrent = null,
+            ref Belon belon_parent,
+            ulong? id_parent = null,
             double? value_a = null, double? value_b = null, double? value_c = null, double? value_d = null)
         {
-            AddBelons(id, level, out belon, ref belon_parrent, id_parrent);
+            AddBelons(id, level, out belon, ref belon_parent, id_parent);
             AddBelons(ida, levela, out belon_a);
             AddBelons(idb, levelb, out belon_b);
 
@@ -992,17 +992,17 @@ namespace UMUploadFormalizedData.Core.Models.Cache
 
             #region IdBBelons
 
-            Dictionary<ulong, Belon> parrents = null;
+            Dictionary<ulong, Belon> parents = null;
 
-            if (!IdBBelons.TryGetValue(idb, out parrents))
+            if (!IdBBelons.TryGetValue(idb, out parents))
             {
-                parrents = new Dictionary<ulong, Belon>();
-                IdBBelons.Add(idb, parrents);
+                parents = new Dictionary<ulong, Belon>();
+                IdBBelons.Add(idb, parents);
             }
 
-            if (!parrents.ContainsKey(id))
+            if (!parents.ContainsKey(id))
             {
-                parrents.Add(id, belon);
+                parents.Add(id, belon);
             }
 
             #endregion
@@ -1050,11 +1050,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
             // Checks whether any link pointing at the field has the seroid as its A side. The
             // comparison is by reference, which works because every node is created only once, in
             // AllBelons.
-            if (IdBBelons.TryGetValue(field.ULongId, out Dictionary<ulong, Belon> parrents))
+            if (IdBBelons.TryGetValue(field.ULongId, out Dictionary<ulong, Belon> parents))
             {
-                foreach (ulong parrentUlongId in parrents.Keys)
+                foreach (ulong parentUlongId in parents.Keys)
                 {
-                    if (parrents[parrentUlongId].IdA == seroid)
+                    if (parents[parentUlongId].IdA == seroid)
                     {
                         return true;
                     }
@@ -1105,9 +1105,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 // treated as an ontology tool.
                 if (IdBBelons.TryGetValue(LibId.GetULongId(910, lib), out Dictionary<ulong, Belon> childs))
                 {
-                    foreach (ulong childUlongIs in childs.Keys)
+                    foreach (ulong childUlongId in childs.Keys)
                     {
-                        Belon child = childs[childUlongIs];
+                        Belon child = childs[childUlongId];
 
                         Belon ontologyToolKey = child.IdA;
 
@@ -1117,9 +1117,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             Belon seroidValue = null;
                             Belon value_for_sensor = null;
 
-                            foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                            foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                             {
-                                Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                                Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                                 if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                                 {
@@ -1206,9 +1206,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 // (level 1972) are followed.
                 if (IdBBelons.TryGetValue(LibId.GetULongId(910, libA), out Dictionary<ulong, Belon> childs))
                 {
-                    foreach (ulong childUlongIs in childs.Keys)
+                    foreach (ulong childUlongId in childs.Keys)
                     {
-                        Belon child = childs[childUlongIs];
+                        Belon child = childs[childUlongId];
 
                         if (child.Level == 1972)
                         {
@@ -1220,9 +1220,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                                 Belon seroidValue = null;
                                 Belon value_for_sensor = null;
 
-                                foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                                foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                                 {
-                                    Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                                    Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                                     if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                                     {
@@ -1297,9 +1297,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                         {
@@ -1383,9 +1383,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         // Only top-level value links count. Children of a value link, which are
                         // its default entries, are skipped here and reached through ParrentBelons
@@ -1433,18 +1433,18 @@ namespace UMUploadFormalizedData.Core.Models.Cache
 
                 if (valueA != null)
                 {
-                    if (ParrentBelons.TryGetValue(valueA.ULongId, out Dictionary<ulong, Belon> chieldBelons))
+                    if (ParrentBelons.TryGetValue(valueA.ULongId, out Dictionary<ulong, Belon> childBelons))
                     {
-                        foreach (ulong childUlongId in chieldBelons.Keys)
+                        foreach (ulong childUlongId in childBelons.Keys)
                         {
-                            Belon chieldBelon = chieldBelons[childUlongId];
+                            Belon childBelon = childBelons[childUlongId];
 
                             // The default is the first child of the value link whose Value_B
                             // equals 1. Only successful lookups are cached, so a value link with
                             // no such child is rescanned on every call.
-                            if (chieldBelon.Value_B == 1 && !SearchBelonCache.ContainsKey(cacheKey))
+                            if (childBelon.Value_B == 1 && !SearchBelonCache.ContainsKey(cacheKey))
                             {
-                                ontology_tool = chieldBelon;
+                                ontology_tool = childBelon;
 
                                 SearchBelonCache.Add(cacheKey, ontology_tool);
 
@@ -1558,9 +1558,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 // cached and null is returned.
                 if (IdABelons.TryGetValue(LibId.GetULongId(910, lib), out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         if (ontologyToolChild.Level == 1970)
                         {
