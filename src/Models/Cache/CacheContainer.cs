@@ -737,15 +737,15 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // from the link's B side instead.
                     if (graph.level == 1910)
                     {
-                        Belon parrent_belon = null;
                         Belon script_belon = null;
+                        Belon parent_belon = null;
 
                         AddBelons(
-                            graph.id, graph.level, out parrent_belon, ref script_belon, graph.parent_id
+                            graph.id, graph.level, out script_belon, ref parent_belon, graph.parent_id
                         );
                         if (!Scripts.ContainsKey(graph.id))
                         {
-                            Scripts.Add(graph.id, parrent_belon);
+                            Scripts.Add(graph.id, script_belon);
                         }
                     }
                 }
@@ -781,16 +781,16 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 {
                     if (graph.levelb == 1910)
                     {
-                        Belon parrent_belon = null;
                         Belon script_belon = null;
+                        Belon parent_belon = null;
 
                         AddBelons(
-                            graph.idb, graph.levelb, out parrent_belon, ref script_belon, graph.parent_id
+                            graph.idb, graph.levelb, out script_belon, ref parent_belon, graph.parent_id
                         );
 
                         if (!Scripts.ContainsKey(graph.idb))
                         {
-                            Scripts.Add(graph.idb, parrent_belon);
+                            Scripts.Add(graph.idb, script_belon);
                         }
                     }
                 }
