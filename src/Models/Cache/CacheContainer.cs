@@ -276,11 +276,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
 
                 List<SMCore.Global.Models.Pair> pairs = new List<SMCore.Global.Models.Pair>();
 
-                int coun = 0;
+                int index = 0;
 
                 foreach (ulong id in this.Fields.Keys)
                 {
-                    idByIndex.Add(coun++, id);
+                    idByIndex.Add(index++, id);
 
                     // The combined ulong id is split back into its library and local id, because
                     // the code request takes library and id pairs.
@@ -305,9 +305,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // Codes are matched to field ids by position, so the service must return them
                     // in request order. If it returns more codes than ids, idByIndex throws. Add
                     // throws if BuildCache runs twice, because FieldCodes is never cleared.
-                    for (coun = 0; coun < alerts.codes.Count; coun++)
+                    for (index = 0; index < alerts.codes.Count; index++)
                     {
-                        this.FieldCodes.Add(idByIndex[coun], alerts.codes[coun]);
+                        this.FieldCodes.Add(idByIndex[index], alerts.codes[index]);
                     }
                 }
                 else
@@ -810,10 +810,10 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         {
             #region OntologyTools
 
-            UMKBCoreAPI.Models.Api.Responses.Umkb.ResponseGetBelList OntologyTools = this.transmitter.GetBelList(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestGetBelList { Lib = 913 });
-            if (OntologyTools.Alert.Code == "200")
+            UMKBCoreAPI.Models.Api.Responses.Umkb.ResponseGetBelList response = this.transmitter.GetBelList(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestGetBelList { Lib = 913 });
+            if (response.Alert.Code == "200")
             {
-                foreach (UMKBCoreAPI.Models.DataBase.FieldsBel ontologyTool in OntologyTools.Result)
+                foreach (UMKBCoreAPI.Models.DataBase.FieldsBel ontologyTool in response.Result)
                 {
                     ulong id = LibId.GetULongId(913, ontologyTool.Id);
 
