@@ -1287,13 +1287,13 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetInstrument(Belon ontologyTool, ushort searchingLevel)
         {
-            Belon ontology_tool = null;
+            Belon instrument = null;
 
             string cacheKey = $"{ontologyTool.ULongId}_{searchingLevel}";
 
             // A cached null is never stored, so a miss rescans every child of the tool on every
             // call.
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out instrument))
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
@@ -1315,14 +1315,14 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             // fresh scan can return different belons.
                             if (ontologyToolChild.Level == searchingLevel)
                             {
-                                ontology_tool = ontologyToolChild;
+                                instrument = ontologyToolChild;
                             }
                         }
                     }
                 }
             }
             
-            return ontology_tool;
+            return instrument;
         }
 
         /// <summary>
@@ -1373,13 +1373,13 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetValueABCD(Belon ontologyTool, ulong searchingId)
         {
-            Belon ontology_tool = null;
+            Belon belonValue = null;
 
             // The "(ushort)1990" cast only formats the number into the key. Its shape
             // "{tool}_1990_{id}" must match cacheChildKey below.
             string cacheKey = $"{ontologyTool.ULongId}_{(ushort)1990}_{searchingId}";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out belonValue))
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
@@ -1403,14 +1403,14 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             // the cache keeps the first one.
                             if (ontologyToolChild.IdB.Id == searchingId)
                             {
-                                ontology_tool = ontologyToolChild;
+                                belonValue = ontologyToolChild;
                             }
                         }
                     }
                 }
             }
 
-            return ontology_tool;
+            return belonValue;
         }
 
         /// <summary>
@@ -1421,19 +1421,19 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetDefaultValueABCD(Belon ontologyTool, ulong searchingId)
         {
-            Belon ontology_tool = null;
+            Belon defaultValue = null;
 
             // The "_D" suffix keeps the default-value entry apart from the value entry for the
             // same tool and id.
             string cacheKey = $"{ontologyTool.ULongId}_{(ushort)1990}_{searchingId}_D";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out defaultValue))
             {
-                Belon valueA = GetValueABCD(ontologyTool, searchingId);
+                Belon belonValue = GetValueABCD(ontologyTool, searchingId);
 
-                if (valueA != null)
+                if (belonValue != null)
                 {
-                    if (ParrentBelons.TryGetValue(valueA.ULongId, out Dictionary<ulong, Belon> childBelons))
+                    if (ParrentBelons.TryGetValue(belonValue.ULongId, out Dictionary<ulong, Belon> childBelons))
                     {
                         foreach (ulong childUlongId in childBelons.Keys)
                         {
@@ -1444,9 +1444,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             // no such child is rescanned on every call.
                             if (childBelon.Value_B == 1 && !SearchBelonCache.ContainsKey(cacheKey))
                             {
-                                ontology_tool = childBelon;
+                                defaultValue = childBelon;
 
-                                SearchBelonCache.Add(cacheKey, ontology_tool);
+                                SearchBelonCache.Add(cacheKey, defaultValue);
 
                                 break;
                             }
@@ -1455,7 +1455,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 }
             }
 
-            return ontology_tool;
+            return defaultValue;
         }
 
         /// <summary>
@@ -1545,13 +1545,13 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         public Belon GetDefaultLibLevel(ushort lib)
         {
-            Belon ontology_tool = null;
+            Belon libLevel = null;
 
             // The key is "{lib}_1970". It can collide with GetInstrument keys when a tool id
             // equals lib, although GetInstrument never searches level 1970.
             string cacheKey = $"{lib}_{(ushort)1970}";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out libLevel))
             {
                 // The lib node id is the 910 library combined with lib by LibId.GetULongId, and
                 // the search follows its outgoing A-side links. When the lib has none, nothing is
@@ -1566,7 +1566,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                         {
                             // Remembers the latest 1970 link, so a fallback is returned even if
                             // none has Value_A equal to 2.
-                            ontology_tool = ontologyToolChild;
+                            libLevel = ontologyToolChild;
 
                             // Value_A equal to 2 marks the preferred link. The loop stops at the
                             // first one.
@@ -1574,7 +1574,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             {
                                 if (!SearchBelonCache.ContainsKey(cacheKey))
                                 {
-                                    SearchBelonCache.Add(cacheKey, ontology_tool);
+                                    SearchBelonCache.Add(cacheKey, libLevel);
                                 }
 
                                 break;
@@ -1586,12 +1586,12 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // links. Later calls then return that null without rescanning.
                     if (!SearchBelonCache.ContainsKey(cacheKey))
                     {
-                        SearchBelonCache.Add(cacheKey, ontology_tool);
+                        SearchBelonCache.Add(cacheKey, libLevel);
                     }
                 }
             }
 
-            return ontology_tool;
+            return libLevel;
         }
 
         #endregion
