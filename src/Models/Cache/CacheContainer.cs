@@ -236,7 +236,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 //2 отсортировать все скрипты
                 GetScripts();
                 //3 и установить родителей
-                SetScriptParrents();
+                SetScriptParents();
                 //4 прочитать все связи для скриптов
                 GetScriptBindings();
                 //5 прочитать все связи для сенсоров
@@ -276,11 +276,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
 
                 List<SMCore.Global.Models.Pair> pairs = new List<SMCore.Global.Models.Pair>();
 
-                int coun = 0;
+                int index = 0;
 
                 foreach (ulong id in this.Fields.Keys)
                 {
-                    idByIndex.Add(coun++, id);
+                    idByIndex.Add(index++, id);
 
                     // The combined ulong id is split back into its library and local id, because
                     // the code request takes library and id pairs.
@@ -305,9 +305,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // Codes are matched to field ids by position, so the service must return them
                     // in request order. If it returns more codes than ids, idByIndex throws. Add
                     // throws if BuildCache runs twice, because FieldCodes is never cleared.
-                    for (coun = 0; coun < alerts.codes.Count; coun++)
+                    for (index = 0; index < alerts.codes.Count; index++)
                     {
-                        this.FieldCodes.Add(idByIndex[coun], alerts.codes[coun]);
+                        this.FieldCodes.Add(idByIndex[index], alerts.codes[index]);
                     }
                 }
                 else
@@ -715,7 +715,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <summary>
         /// Setting the script parrents
         /// </summary>
-        private void SetScriptParrents()
+        private void SetScriptParents()
         {
             #region Script parrents
 
@@ -737,15 +737,15 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // from the link's B side instead.
                     if (graph.level == 1910)
                     {
-                        Belon parrent_belon = null;
                         Belon script_belon = null;
+                        Belon parent_belon = null;
 
                         AddBelons(
-                            graph.id, graph.level, out parrent_belon, ref script_belon, graph.parent_id
+                            graph.id, graph.level, out script_belon, ref parent_belon, graph.parent_id
                         );
                         if (!Scripts.ContainsKey(graph.id))
                         {
-                            Scripts.Add(graph.id, parrent_belon);
+                            Scripts.Add(graph.id, script_belon);
                         }
                     }
                 }
@@ -781,16 +781,16 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 {
                     if (graph.levelb == 1910)
                     {
-                        Belon parrent_belon = null;
                         Belon script_belon = null;
+                        Belon parent_belon = null;
 
                         AddBelons(
-                            graph.idb, graph.levelb, out parrent_belon, ref script_belon, graph.parent_id
+                            graph.idb, graph.levelb, out script_belon, ref parent_belon, graph.parent_id
                         );
 
                         if (!Scripts.ContainsKey(graph.idb))
                         {
-                            Scripts.Add(graph.idb, parrent_belon);
+                            Scripts.Add(graph.idb, script_belon);
                         }
                     }
                 }
@@ -810,30 +810,30 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         {
             #region OntologyTools
 
-            UMKBCoreAPI.Models.Api.Responses.Umkb.ResponseGetBelList OntologyTools = this.transmitter.GetBelList(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestGetBelList { Lib = 913 });
-            if (OntologyTools.Alert.Code == "200")
+            UMKBCoreAPI.Models.Api.Responses.Umkb.ResponseGetBelList response = this.transmitter.GetBelList(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestGetBelList { Lib = 913 });
+            if (response.Alert.Code == "200")
             {
-                foreach (UMKBCoreAPI.Models.DataBase.FieldsBel ontologyTool in OntologyTools.Result)
+                foreach (UMKBCoreAPI.Models.DataBase.FieldsBel ontologyTool in response.Result)
                 {
                     ulong id = LibId.GetULongId(913, ontologyTool.Id);
 
-                    ulong? id_parrent = null;
+                    ulong? id_parent = null;
 
                     // Converting a null ParentId with ToString gives an empty string, so only
                     // tools that have a parent are linked. uint.Parse throws if the text is not an
                     // unsigned integer.
                     if (!string.IsNullOrEmpty(ontologyTool.ParentId.ToString()))
                     {
-                        id_parrent = LibId.GetULongId(913, uint.Parse(ontologyTool.ParentId.ToString()));
+                        id_parent = LibId.GetULongId(913, uint.Parse(ontologyTool.ParentId.ToString()));
                     }
 
                     Belon belon = null;
 
-                    Belon belon_parrent = null;
+                    Belon belon_parent = null;
 
                     // ushort.Parse throws for a Level that is not a number between 0 and 65535.
                     // That failure aborts the whole build.
-                    AddBelons(id, ushort.Parse(ontologyTool.Level.ToString()), out belon, ref belon_parrent, id_parrent);
+                    AddBelons(id, ushort.Parse(ontologyTool.Level.ToString()), out belon, ref belon_parent, id_parent);
 
                     if (!this.OntologyTools.ContainsKey(id))
                     {
@@ -852,22 +852,22 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <summary>
         /// Метод добавления (связывающих) белонов в кэш
         /// </summary>
-        private void AddBelons(ulong id, ushort level, out Belon belon, ref Belon belon_parrent, ulong? id_parrent = null)
+        private void AddBelons(ulong id, ushort level, out Belon belon, ref Belon belon_parent, ulong? id_parent = null)
         {
             #region Chiedren
 
             // The parent is created as a placeholder when it is missing. Its Level is filled in
             // later if the parent itself is added.
-            if (id_parrent.HasValue)
+            if (id_parent.HasValue)
             {
-                if (!AllBelons.TryGetValue(id_parrent.Value, out belon_parrent))
+                if (!AllBelons.TryGetValue(id_parent.Value, out belon_parent))
                 {
-                    belon_parrent = new Belon
+                    belon_parent = new Belon
                     {
-                        ULongId = id_parrent.Value
+                        ULongId = id_parent.Value
                     };
 
-                    AllBelons.Add(id_parrent.Value, belon_parrent);
+                    AllBelons.Add(id_parent.Value, belon_parent);
                 }
             }
 
@@ -888,27 +888,27 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 belon.Level = level;
             }
 
-            // belon_parrent is passed by ref. A non-null value coming in without id_parrent would
-            // make id_parrent.Value throw. Callers always pass null.
-            if (belon_parrent != null)
+            // belon_parent is passed by ref. A non-null value coming in without id_parent would
+            // make id_parent.Value throw. Callers always pass null.
+            if (belon_parent != null)
             {
-                belon.Parrent = belon_parrent;
+                belon.Parrent = belon_parent;
 
                 #region Parrents
 
-                if (!ParrentBelons.TryGetValue(id_parrent.Value, out Dictionary<ulong, Belon> childs))
+                if (!ParrentBelons.TryGetValue(id_parent.Value, out Dictionary<ulong, Belon> childs))
                 {
                     childs = new Dictionary<ulong, Belon>();
-                    ParrentBelons.Add(id_parrent.Value, childs);
+                    ParrentBelons.Add(id_parent.Value, childs);
                 }
 
                 // A node added again with a parent (a script found by both GetScripts and
-                // SetScriptParrents) replaces its earlier entries here and in ChieldBelons.
+                // SetScriptParents) replaces its earlier entries here and in ChieldBelons.
                 childs[id] = belon;
 
                 #endregion
 
-                ChieldBelons[id] = belon_parrent;
+                ChieldBelons[id] = belon_parent;
             }
         }
 
@@ -940,11 +940,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// Метод добавления (обрабатывающих) белонов в кэш
         /// </summary>
         private void AddBelons(ulong id, ushort level, ulong ida, ushort levela, ulong idb, ushort levelb, out Belon belon, out Belon belon_a, out Belon belon_b,
-            ref Belon belon_parrent,
-            ulong? id_parrent = null,
+            ref Belon belon_parent,
+            ulong? id_parent = null,
             double? value_a = null, double? value_b = null, double? value_c = null, double? value_d = null)
         {
-            AddBelons(id, level, out belon, ref belon_parrent, id_parrent);
+            AddBelons(id, level, out belon, ref belon_parent, id_parent);
             AddBelons(ida, levela, out belon_a);
             AddBelons(idb, levelb, out belon_b);
 
@@ -992,17 +992,17 @@ namespace UMUploadFormalizedData.Core.Models.Cache
 
             #region IdBBelons
 
-            Dictionary<ulong, Belon> parrents = null;
+            Dictionary<ulong, Belon> parents = null;
 
-            if (!IdBBelons.TryGetValue(idb, out parrents))
+            if (!IdBBelons.TryGetValue(idb, out parents))
             {
-                parrents = new Dictionary<ulong, Belon>();
-                IdBBelons.Add(idb, parrents);
+                parents = new Dictionary<ulong, Belon>();
+                IdBBelons.Add(idb, parents);
             }
 
-            if (!parrents.ContainsKey(id))
+            if (!parents.ContainsKey(id))
             {
-                parrents.Add(id, belon);
+                parents.Add(id, belon);
             }
 
             #endregion
@@ -1050,11 +1050,11 @@ namespace UMUploadFormalizedData.Core.Models.Cache
             // Checks whether any link pointing at the field has the seroid as its A side. The
             // comparison is by reference, which works because every node is created only once, in
             // AllBelons.
-            if (IdBBelons.TryGetValue(field.ULongId, out Dictionary<ulong, Belon> parrents))
+            if (IdBBelons.TryGetValue(field.ULongId, out Dictionary<ulong, Belon> parents))
             {
-                foreach (ulong parrentUlongId in parrents.Keys)
+                foreach (ulong parentUlongId in parents.Keys)
                 {
-                    if (parrents[parrentUlongId].IdA == seroid)
+                    if (parents[parentUlongId].IdA == seroid)
                     {
                         return true;
                     }
@@ -1105,9 +1105,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 // treated as an ontology tool.
                 if (IdBBelons.TryGetValue(LibId.GetULongId(910, lib), out Dictionary<ulong, Belon> childs))
                 {
-                    foreach (ulong childUlongIs in childs.Keys)
+                    foreach (ulong childUlongId in childs.Keys)
                     {
-                        Belon child = childs[childUlongIs];
+                        Belon child = childs[childUlongId];
 
                         Belon ontologyToolKey = child.IdA;
 
@@ -1117,9 +1117,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             Belon seroidValue = null;
                             Belon value_for_sensor = null;
 
-                            foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                            foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                             {
-                                Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                                Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                                 if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                                 {
@@ -1206,9 +1206,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 // (level 1972) are followed.
                 if (IdBBelons.TryGetValue(LibId.GetULongId(910, libA), out Dictionary<ulong, Belon> childs))
                 {
-                    foreach (ulong childUlongIs in childs.Keys)
+                    foreach (ulong childUlongId in childs.Keys)
                     {
-                        Belon child = childs[childUlongIs];
+                        Belon child = childs[childUlongId];
 
                         if (child.Level == 1972)
                         {
@@ -1220,9 +1220,9 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                                 Belon seroidValue = null;
                                 Belon value_for_sensor = null;
 
-                                foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                                foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                                 {
-                                    Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                                    Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                                     if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                                     {
@@ -1287,19 +1287,19 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetInstrument(Belon ontologyTool, ushort searchingLevel)
         {
-            Belon ontology_tool = null;
+            Belon instrument = null;
 
             string cacheKey = $"{ontologyTool.ULongId}_{searchingLevel}";
 
             // A cached null is never stored, so a miss rescans every child of the tool on every
             // call.
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out instrument))
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         if (ontologyToolChild.Level == 1974 || ontologyToolChild.Level == 1972 || ontologyToolChild.Level == 1973 || ontologyToolChild.Level == 1975)
                         {
@@ -1315,14 +1315,14 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             // fresh scan can return different belons.
                             if (ontologyToolChild.Level == searchingLevel)
                             {
-                                ontology_tool = ontologyToolChild;
+                                instrument = ontologyToolChild;
                             }
                         }
                     }
                 }
             }
             
-            return ontology_tool;
+            return instrument;
         }
 
         /// <summary>
@@ -1373,19 +1373,19 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetValueABCD(Belon ontologyTool, ulong searchingId)
         {
-            Belon ontology_tool = null;
+            Belon belonValue = null;
 
             // The "(ushort)1990" cast only formats the number into the key. Its shape
             // "{tool}_1990_{id}" must match cacheChildKey below.
             string cacheKey = $"{ontologyTool.ULongId}_{(ushort)1990}_{searchingId}";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out belonValue))
             {
                 if (IdABelons.TryGetValue(ontologyTool.ULongId, out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         // Only top-level value links count. Children of a value link, which are
                         // its default entries, are skipped here and reached through ParrentBelons
@@ -1403,14 +1403,14 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             // the cache keeps the first one.
                             if (ontologyToolChild.IdB.Id == searchingId)
                             {
-                                ontology_tool = ontologyToolChild;
+                                belonValue = ontologyToolChild;
                             }
                         }
                     }
                 }
             }
 
-            return ontology_tool;
+            return belonValue;
         }
 
         /// <summary>
@@ -1421,32 +1421,32 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         private Belon GetDefaultValueABCD(Belon ontologyTool, ulong searchingId)
         {
-            Belon ontology_tool = null;
+            Belon defaultValue = null;
 
             // The "_D" suffix keeps the default-value entry apart from the value entry for the
             // same tool and id.
             string cacheKey = $"{ontologyTool.ULongId}_{(ushort)1990}_{searchingId}_D";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out defaultValue))
             {
-                Belon valueA = GetValueABCD(ontologyTool, searchingId);
+                Belon belonValue = GetValueABCD(ontologyTool, searchingId);
 
-                if (valueA != null)
+                if (belonValue != null)
                 {
-                    if (ParrentBelons.TryGetValue(valueA.ULongId, out Dictionary<ulong, Belon> chieldBelons))
+                    if (ParrentBelons.TryGetValue(belonValue.ULongId, out Dictionary<ulong, Belon> childBelons))
                     {
-                        foreach (ulong childUlongId in chieldBelons.Keys)
+                        foreach (ulong childUlongId in childBelons.Keys)
                         {
-                            Belon chieldBelon = chieldBelons[childUlongId];
+                            Belon childBelon = childBelons[childUlongId];
 
                             // The default is the first child of the value link whose Value_B
                             // equals 1. Only successful lookups are cached, so a value link with
                             // no such child is rescanned on every call.
-                            if (chieldBelon.Value_B == 1 && !SearchBelonCache.ContainsKey(cacheKey))
+                            if (childBelon.Value_B == 1 && !SearchBelonCache.ContainsKey(cacheKey))
                             {
-                                ontology_tool = chieldBelon;
+                                defaultValue = childBelon;
 
-                                SearchBelonCache.Add(cacheKey, ontology_tool);
+                                SearchBelonCache.Add(cacheKey, defaultValue);
 
                                 break;
                             }
@@ -1455,7 +1455,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                 }
             }
 
-            return ontology_tool;
+            return defaultValue;
         }
 
         /// <summary>
@@ -1545,28 +1545,28 @@ namespace UMUploadFormalizedData.Core.Models.Cache
         /// <returns>The searching belon</returns>
         public Belon GetDefaultLibLevel(ushort lib)
         {
-            Belon ontology_tool = null;
+            Belon libLevel = null;
 
             // The key is "{lib}_1970". It can collide with GetInstrument keys when a tool id
             // equals lib, although GetInstrument never searches level 1970.
             string cacheKey = $"{lib}_{(ushort)1970}";
 
-            if (!SearchBelonCache.TryGetValue(cacheKey, out ontology_tool))
+            if (!SearchBelonCache.TryGetValue(cacheKey, out libLevel))
             {
                 // The lib node id is the 910 library combined with lib by LibId.GetULongId, and
                 // the search follows its outgoing A-side links. When the lib has none, nothing is
                 // cached and null is returned.
                 if (IdABelons.TryGetValue(LibId.GetULongId(910, lib), out Dictionary<ulong, Belon> ontologyToolChilds))
                 {
-                    foreach (ulong ontologyToolChildUlongIs in ontologyToolChilds.Keys)
+                    foreach (ulong ontologyToolChildUlongId in ontologyToolChilds.Keys)
                     {
-                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongIs];
+                        Belon ontologyToolChild = ontologyToolChilds[ontologyToolChildUlongId];
 
                         if (ontologyToolChild.Level == 1970)
                         {
                             // Remembers the latest 1970 link, so a fallback is returned even if
                             // none has Value_A equal to 2.
-                            ontology_tool = ontologyToolChild;
+                            libLevel = ontologyToolChild;
 
                             // Value_A equal to 2 marks the preferred link. The loop stops at the
                             // first one.
@@ -1574,7 +1574,7 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                             {
                                 if (!SearchBelonCache.ContainsKey(cacheKey))
                                 {
-                                    SearchBelonCache.Add(cacheKey, ontology_tool);
+                                    SearchBelonCache.Add(cacheKey, libLevel);
                                 }
 
                                 break;
@@ -1586,12 +1586,12 @@ namespace UMUploadFormalizedData.Core.Models.Cache
                     // links. Later calls then return that null without rescanning.
                     if (!SearchBelonCache.ContainsKey(cacheKey))
                     {
-                        SearchBelonCache.Add(cacheKey, ontology_tool);
+                        SearchBelonCache.Add(cacheKey, libLevel);
                     }
                 }
             }
 
-            return ontology_tool;
+            return libLevel;
         }
 
         #endregion
