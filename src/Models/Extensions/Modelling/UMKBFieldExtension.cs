@@ -381,7 +381,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// строит с parentId, csv_Id и id
         /// </summary>
         /// <param name="id">Id ветки</param>
-        /// <param name="parrent">Родитель</param>
+        /// <param name="parent">Родитель</param>
         /// <param name="action">Действие</param>
         /// <param name="lib">Код БЗ</param>
         /// <param name="mode">Список упоминаний в истории ветки</param>
@@ -392,7 +392,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <param name="value_c">Ссылка на родителя</param>
         /// <param name="value_d">код значения атрибута узла, напр. код окончания для свойства</param>
         /// <returns>запрос FieldsUMKB</returns>
-        public FieldsUMKB AddBelon(string action, int mode, ushort lib, uint id, string level, FieldsUMKB parrent, ref int counter, string code = null, string value_a = null, string value_b = null,
+        public FieldsUMKB AddBelon(string action, int mode, ushort lib, uint id, string level, FieldsUMKB parent, ref int counter, string code = null, string value_a = null, string value_b = null,
             string value_c = null, string value_d = null)
         {
             // CsvId takes the counter value before the counter is advanced, the same as in the
@@ -431,14 +431,14 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // referenced by the CsvId it got during this upload. Exactly one of ParentId and
             // CsvParentId is set. Id is unsigned, so "greater than zero" means "not zero". The
             // parent record must not be null.
-            if (parrent.Id > 0)
-                fieldsUMKB.ParentId = parrent.Id.ToString();
+            if (parent.Id > 0)
+                fieldsUMKB.ParentId = parent.Id.ToString();
             else
             {
                 // For a parent built in the same upload with no stored id, this is the counter
                 // value it received, so it must have been built before this branch with the same
                 // counter.
-                fieldsUMKB.CsvParentId = parrent.CsvId.ToString();
+                fieldsUMKB.CsvParentId = parent.CsvId.ToString();
             }
             return fieldsUMKB;
         }
@@ -447,7 +447,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// Строит запрос без Id, CsvId берется из счетчика, можно использовать только
         /// для новости, так как, если добавлять другое, то его еще надо будет найти и так узнать csvId
         /// </summary>
-        /// <param name="parrent">Родитель</param>
+        /// <param name="parent">Родитель</param>
         /// <param name="action">Действие</param>
         /// <param name="lib">Код БЗ</param>
         /// <param name="mode">Список упоминаний в истории ветки</param>
@@ -458,7 +458,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <param name="value_c">Ссылка на родителя</param>
         /// <param name="value_d">код значения атрибута узла, напр. код окончания для свойства</param>
         /// <returns>запрос FieldsUMKB</returns>
-        public FieldsUMKB AddBelon(string action, int mode, ushort lib, string level, FieldsUMKB parrent, ref int counter, string code = null, string value_a = null, string value_b = null,
+        public FieldsUMKB AddBelon(string action, int mode, ushort lib, string level, FieldsUMKB parent, ref int counter, string code = null, string value_a = null, string value_b = null,
             string value_c = null, string value_d = null)
         {
             // No stored Id is set; the counter value becomes this branch's only address in the
@@ -494,11 +494,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             }
             // Stored parent id wins over the upload-file id; only one of the two parent fields
             // ends up set.
-            if (parrent.Id > 0)
-                fieldsUMKB.ParentId = parrent.Id.ToString();
+            if (parent.Id > 0)
+                fieldsUMKB.ParentId = parent.Id.ToString();
             else
             {
-                fieldsUMKB.CsvParentId = parrent.CsvId.ToString();
+                fieldsUMKB.CsvParentId = parent.CsvId.ToString();
             }
             return fieldsUMKB;
         }
