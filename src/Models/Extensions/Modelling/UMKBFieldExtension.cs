@@ -690,16 +690,16 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <summary>
         /// Создает запрос для VarcharField
         /// </summary>
-        /// <param name="csv_master_Ider_Id">Id объекта</param>
+        /// <param name="csv_master_Id">Id объекта</param>
         /// <param name="lib">код библиотеки</param>
         /// <param name="field">поле</param>
         /// <param name="value">Значение</param>
         /// <param name="mode">список упоминаний текущей ветки в истории</param>
         /// <returns>Запрос FieldsUMKB</returns>
-        public FieldsUMKB AddVarCharFieldCSVMasterId(uint csv_master_Ider_Id, ushort lib, string field, string value, int mode)
+        public FieldsUMKB AddVarCharFieldCSVMasterId(uint csv_master_Id, ushort lib, string field, string value, int mode)
         {
             // The unsigned upload-file id is written as its decimal string.
-            var fieldsUMKB = AddFieldValueCSVMasterId(csv_master_Ider_Id, lib, field, value, mode);
+            var fieldsUMKB = AddFieldValueCSVMasterId(csv_master_Id, lib, field, value, mode);
             fieldsUMKB.Model = VarCharModel;
             return fieldsUMKB;
         }
@@ -934,16 +934,16 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <summary>
         /// Создает запрос для DescriptionsField
         /// </summary>
-        /// <param name="csv_master_Ider_Id">Id объекта</param>
+        /// <param name="csv_master_Id">Id объекта</param>
         /// <param name="lib">код библиотеки</param>
         /// <param name="field">поле</param>
         /// <param name="text">Значение</param>
         /// <param name="mode">список упоминаний текущей ветки в истории</param>
         /// <returns>Запрос FieldsUMKB</returns>
-        public FieldsUMKB AddDescriptionsFieldCSVMasterId(uint csv_master_Ider_Id, ushort lib, string field, string text, int mode)
+        public FieldsUMKB AddDescriptionsFieldCSVMasterId(uint csv_master_Id, ushort lib, string field, string text, int mode)
         {
             // The unsigned upload-file id is written as its decimal string.
-            var fieldsUMKB = AddFieldTextCSVMasterId(csv_master_Ider_Id, lib, field, text, mode);
+            var fieldsUMKB = AddFieldTextCSVMasterId(csv_master_Id, lib, field, text, mode);
             fieldsUMKB.Model = DescriptionsModel;
             return fieldsUMKB;
         }
