@@ -612,24 +612,24 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // the stored id when there is no CsvId, and otherwise only the CsvId. A record with no
             // stored id and no CsvId still takes the last branch and gives an empty or null
             // CsvMasterId. The record passed in must not be null.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
                 // Lib comes from the earlier record, so the field is written into the same
                 // knowledge base as its object.
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the address branch so that every branch gets the date model.
-            fieldsUMKB1.Model = DateModel;
-            return fieldsUMKB1;
+            result.Model = DateModel;
+            return result;
         }
         #endregion
 
@@ -735,22 +735,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Chooses the address the same way as the date builder: both ids, else stored id only,
             // else CsvId only, even if that CsvId is empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the varchar model.
-            fieldsUMKB1.Model = VarCharModel;
-            return fieldsUMKB1;
+            result.Model = VarCharModel;
+            return result;
         }
         #endregion
 
@@ -857,22 +857,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the other typed builders: both ids, else stored id, else
             // CsvId even when empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id>0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the boolean model.
-            fieldsUMKB1.Model = BooleanModel;
-            return fieldsUMKB1;
+            result.Model = BooleanModel;
+            return result;
             
         }
         #endregion
@@ -979,23 +979,23 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the typed value builders, but through the text builders so
             // the description lands in Text.
-            FieldsUMKB fieldsUMKB1;
+            FieldsUMKB result;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldText(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldText(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldTextMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldTextMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, text, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldTextCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldTextCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
             }
             // The model is set after the branch so that each address form gets the descriptions
             // model.
-            fieldsUMKB1.Model = DescriptionsModel;
-            return fieldsUMKB1;
+            result.Model = DescriptionsModel;
+            return result;
         }
         #endregion
 
@@ -1101,22 +1101,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the other typed builders: both ids, else stored id, else
             // CsvId even when empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the double model.
-            fieldsUMKB1.Model = DoubleModel;
-            return fieldsUMKB1;
+            result.Model = DoubleModel;
+            return result;
         }
         #endregion
 
@@ -2217,7 +2217,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Lib comes from the earlier record; the value gets the current counter value as its
             // CsvId.
-            FieldsUMKB fieldsUMKB1 = new FieldsUMKB()
+            FieldsUMKB result = new FieldsUMKB()
             {
                 Action = AddAction,
                 Mode = mode,
@@ -2241,20 +2241,20 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // when empty. The record passed in must not be null.
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1.MasterId = fieldsUMKB.Id.ToString();
-                fieldsUMKB1.CsvMasterId = fieldsUMKB.CsvId;
+                result.MasterId = fieldsUMKB.Id.ToString();
+                result.CsvMasterId = fieldsUMKB.CsvId;
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1.MasterId = fieldsUMKB.Id.ToString();
+                result.MasterId = fieldsUMKB.Id.ToString();
             }
             else
             {
-                fieldsUMKB1.CsvMasterId = fieldsUMKB.CsvId;
+                result.CsvMasterId = fieldsUMKB.CsvId;
             }
             // The counter moves on only after CsvId has been read and the address set.
             counter++;
-            return fieldsUMKB1;
+            return result;
         }
         #region Удаление объекта "Связь"
 
