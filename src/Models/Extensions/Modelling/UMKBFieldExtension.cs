@@ -381,7 +381,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// строит с parentId, csv_Id и id
         /// </summary>
         /// <param name="id">Id ветки</param>
-        /// <param name="parrent">Родитель</param>
+        /// <param name="parent">Родитель</param>
         /// <param name="action">Действие</param>
         /// <param name="lib">Код БЗ</param>
         /// <param name="mode">Список упоминаний в истории ветки</param>
@@ -392,7 +392,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <param name="value_c">Ссылка на родителя</param>
         /// <param name="value_d">код значения атрибута узла, напр. код окончания для свойства</param>
         /// <returns>запрос FieldsUMKB</returns>
-        public FieldsUMKB AddBelon(string action, int mode, ushort lib, uint id, string level, FieldsUMKB parrent, ref int counter, string code = null, string value_a = null, string value_b = null,
+        public FieldsUMKB AddBelon(string action, int mode, ushort lib, uint id, string level, FieldsUMKB parent, ref int counter, string code = null, string value_a = null, string value_b = null,
             string value_c = null, string value_d = null)
         {
             // CsvId takes the counter value before the counter is advanced, the same as in the
@@ -431,14 +431,14 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // referenced by the CsvId it got during this upload. Exactly one of ParentId and
             // CsvParentId is set. Id is unsigned, so "greater than zero" means "not zero". The
             // parent record must not be null.
-            if (parrent.Id > 0)
-                fieldsUMKB.ParentId = parrent.Id.ToString();
+            if (parent.Id > 0)
+                fieldsUMKB.ParentId = parent.Id.ToString();
             else
             {
                 // For a parent built in the same upload with no stored id, this is the counter
                 // value it received, so it must have been built before this branch with the same
                 // counter.
-                fieldsUMKB.CsvParentId = parrent.CsvId.ToString();
+                fieldsUMKB.CsvParentId = parent.CsvId.ToString();
             }
             return fieldsUMKB;
         }
@@ -447,7 +447,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// Строит запрос без Id, CsvId берется из счетчика, можно использовать только
         /// для новости, так как, если добавлять другое, то его еще надо будет найти и так узнать csvId
         /// </summary>
-        /// <param name="parrent">Родитель</param>
+        /// <param name="parent">Родитель</param>
         /// <param name="action">Действие</param>
         /// <param name="lib">Код БЗ</param>
         /// <param name="mode">Список упоминаний в истории ветки</param>
@@ -458,7 +458,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <param name="value_c">Ссылка на родителя</param>
         /// <param name="value_d">код значения атрибута узла, напр. код окончания для свойства</param>
         /// <returns>запрос FieldsUMKB</returns>
-        public FieldsUMKB AddBelon(string action, int mode, ushort lib, string level, FieldsUMKB parrent, ref int counter, string code = null, string value_a = null, string value_b = null,
+        public FieldsUMKB AddBelon(string action, int mode, ushort lib, string level, FieldsUMKB parent, ref int counter, string code = null, string value_a = null, string value_b = null,
             string value_c = null, string value_d = null)
         {
             // No stored Id is set; the counter value becomes this branch's only address in the
@@ -494,11 +494,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             }
             // Stored parent id wins over the upload-file id; only one of the two parent fields
             // ends up set.
-            if (parrent.Id > 0)
-                fieldsUMKB.ParentId = parrent.Id.ToString();
+            if (parent.Id > 0)
+                fieldsUMKB.ParentId = parent.Id.ToString();
             else
             {
-                fieldsUMKB.CsvParentId = parrent.CsvId.ToString();
+                fieldsUMKB.CsvParentId = parent.CsvId.ToString();
             }
             return fieldsUMKB;
         }
@@ -612,24 +612,24 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // the stored id when there is no CsvId, and otherwise only the CsvId. A record with no
             // stored id and no CsvId still takes the last branch and gives an empty or null
             // CsvMasterId. The record passed in must not be null.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
                 // Lib comes from the earlier record, so the field is written into the same
                 // knowledge base as its object.
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the address branch so that every branch gets the date model.
-            fieldsUMKB1.Model = DateModel;
-            return fieldsUMKB1;
+            result.Model = DateModel;
+            return result;
         }
         #endregion
 
@@ -690,16 +690,16 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <summary>
         /// Создает запрос для VarcharField
         /// </summary>
-        /// <param name="csv_master_Ider_Id">Id объекта</param>
+        /// <param name="csv_master_Id">Id объекта</param>
         /// <param name="lib">код библиотеки</param>
         /// <param name="field">поле</param>
         /// <param name="value">Значение</param>
         /// <param name="mode">список упоминаний текущей ветки в истории</param>
         /// <returns>Запрос FieldsUMKB</returns>
-        public FieldsUMKB AddVarCharFieldCSVMasterId(uint csv_master_Ider_Id, ushort lib, string field, string value, int mode)
+        public FieldsUMKB AddVarCharFieldCSVMasterId(uint csv_master_Id, ushort lib, string field, string value, int mode)
         {
             // The unsigned upload-file id is written as its decimal string.
-            var fieldsUMKB = AddFieldValueCSVMasterId(csv_master_Ider_Id, lib, field, value, mode);
+            var fieldsUMKB = AddFieldValueCSVMasterId(csv_master_Id, lib, field, value, mode);
             fieldsUMKB.Model = VarCharModel;
             return fieldsUMKB;
         }
@@ -735,22 +735,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Chooses the address the same way as the date builder: both ids, else stored id only,
             // else CsvId only, even if that CsvId is empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the varchar model.
-            fieldsUMKB1.Model = VarCharModel;
-            return fieldsUMKB1;
+            result.Model = VarCharModel;
+            return result;
         }
         #endregion
 
@@ -857,22 +857,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the other typed builders: both ids, else stored id, else
             // CsvId even when empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id>0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the boolean model.
-            fieldsUMKB1.Model = BooleanModel;
-            return fieldsUMKB1;
+            result.Model = BooleanModel;
+            return result;
             
         }
         #endregion
@@ -934,16 +934,16 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         /// <summary>
         /// Создает запрос для DescriptionsField
         /// </summary>
-        /// <param name="csv_master_Ider_Id">Id объекта</param>
+        /// <param name="csv_master_Id">Id объекта</param>
         /// <param name="lib">код библиотеки</param>
         /// <param name="field">поле</param>
         /// <param name="text">Значение</param>
         /// <param name="mode">список упоминаний текущей ветки в истории</param>
         /// <returns>Запрос FieldsUMKB</returns>
-        public FieldsUMKB AddDescriptionsFieldCSVMasterId(uint csv_master_Ider_Id, ushort lib, string field, string text, int mode)
+        public FieldsUMKB AddDescriptionsFieldCSVMasterId(uint csv_master_Id, ushort lib, string field, string text, int mode)
         {
             // The unsigned upload-file id is written as its decimal string.
-            var fieldsUMKB = AddFieldTextCSVMasterId(csv_master_Ider_Id, lib, field, text, mode);
+            var fieldsUMKB = AddFieldTextCSVMasterId(csv_master_Id, lib, field, text, mode);
             fieldsUMKB.Model = DescriptionsModel;
             return fieldsUMKB;
         }
@@ -979,23 +979,23 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the typed value builders, but through the text builders so
             // the description lands in Text.
-            FieldsUMKB fieldsUMKB1;
+            FieldsUMKB result;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldText(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldText(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldTextMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldTextMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, text, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldTextCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
+                result = AddFieldTextCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, text, mode);
             }
             // The model is set after the branch so that each address form gets the descriptions
             // model.
-            fieldsUMKB1.Model = DescriptionsModel;
-            return fieldsUMKB1;
+            result.Model = DescriptionsModel;
+            return result;
         }
         #endregion
 
@@ -1101,22 +1101,22 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Same address choice as the other typed builders: both ids, else stored id, else
             // CsvId even when empty.
-            FieldsUMKB fieldsUMKB1 = null;
+            FieldsUMKB result = null;
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1 = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValue(fieldsUMKB.Id.ToString(), fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1 = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueMasterId(fieldsUMKB.Id.ToString(), fieldsUMKB.Lib, field, value, mode);
             }
             else
             {
-                fieldsUMKB1 = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
+                result = AddFieldValueCSVMasterId(fieldsUMKB.CsvId, fieldsUMKB.Lib, field, value, mode);
             }
             // The model is set after the branch so that each address form gets the double model.
-            fieldsUMKB1.Model = DoubleModel;
-            return fieldsUMKB1;
+            result.Model = DoubleModel;
+            return result;
         }
         #endregion
 
@@ -2217,7 +2217,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
         {
             // Lib comes from the earlier record; the value gets the current counter value as its
             // CsvId.
-            FieldsUMKB fieldsUMKB1 = new FieldsUMKB()
+            FieldsUMKB result = new FieldsUMKB()
             {
                 Action = AddAction,
                 Mode = mode,
@@ -2241,20 +2241,20 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.Modelling
             // when empty. The record passed in must not be null.
             if (fieldsUMKB.Id > 0 && !IsNullOrEmpty(fieldsUMKB.CsvId))
             {
-                fieldsUMKB1.MasterId = fieldsUMKB.Id.ToString();
-                fieldsUMKB1.CsvMasterId = fieldsUMKB.CsvId;
+                result.MasterId = fieldsUMKB.Id.ToString();
+                result.CsvMasterId = fieldsUMKB.CsvId;
             }
             else if (fieldsUMKB.Id > 0)
             {
-                fieldsUMKB1.MasterId = fieldsUMKB.Id.ToString();
+                result.MasterId = fieldsUMKB.Id.ToString();
             }
             else
             {
-                fieldsUMKB1.CsvMasterId = fieldsUMKB.CsvId;
+                result.CsvMasterId = fieldsUMKB.CsvId;
             }
             // The counter moves on only after CsvId has been read and the address set.
             counter++;
-            return fieldsUMKB1;
+            return result;
         }
         #region Удаление объекта "Связь"
 
