@@ -522,9 +522,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             if (belon is ChangeBelonData changeBelonData)
             {
                 // The target's operations are added before the link so that the link follows them
-                // in the batch. belonAField2 is null when the target is an update, and cached when
+                // in the batch. belonBField is null when the target is an update, and cached when
                 // the target was already built.
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if(changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -556,11 +556,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             // overload is used instead of the base one.
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -574,16 +574,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if(changeBelonData is UpdateBelonData updateBelonData2)
+                else if(changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -604,11 +604,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             {
                                 // For an update target, the target is identified by the request
                                 // itself, since it has no add operation.
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                            
                             fields.Add(beloidField);
@@ -698,7 +698,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             if (belon is ChangeBelonData changeBelonData)
             {
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if (changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -730,11 +730,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             {
                                 // Argument order is source first, target second: the updated
                                 // entry, then the created target's operation.
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonAField2,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonBField,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonAField2,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonBField,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -746,16 +746,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if (changeBelonData is UpdateBelonData updateBelonData2)
+                else if (changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -774,11 +774,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -868,7 +868,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             if (belon is ChangeBelonData changeBelonData)
             {
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if (changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -900,11 +900,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -916,16 +916,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if (changeBelonData is UpdateBelonData updateBelonData2)
+                else if (changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -944,11 +944,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
