@@ -325,14 +325,14 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                                 // are added ahead of the child's add so the parent comes earlier
                                 // in the batch. If the parent is already cached, only its cached
                                 // field is passed on and nothing is added.
-                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParrent)
+                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParrent,ref counter,out FieldsUMKB belonAField));
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent,ref counter,out FieldsUMKB belonAField));
                                     field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(), belonAField, ref counter, createBelonData.Code);
                                 }
-                                else if(createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParrent)
+                                else if(createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParrent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                                 
                             }
@@ -348,14 +348,14 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             // below.
                             if (createBelonData.Parrent != null)
                             {
-                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParrent)
+                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParrent, ref counter,out FieldsUMKB belonAField));
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent, ref counter,out FieldsUMKB belonAField));
                                     field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(),belonAField ,ref counter, createBelonData.Code);
                                 }
-                                else if (createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParrent)
+                                else if (createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParrent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                             }
                             else
