@@ -241,7 +241,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             return UploadAction<ResponseModeling>(GetResponseModeling);
         }
 
-        private ResponseModeling GetResponseModeling(ResponseModeling responseModeling,FieldsUMKB field, List<FieldsUMKB> fields, IBelon changeBelonData)
+        private ResponseModeling GetResponseModeling(ResponseModeling responseModeling,FieldsUMKB field, List<FieldsUMKB> fields, IBelon ibelon)
         {
             return responseModeling;
         }
@@ -422,15 +422,15 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                     // Link entries of other kinds than a link or a link removal are ignored. Here
                     // the field passed on is still null, because an update has no add operation of
                     // its own; the update is identified by its LibId instead.
-                    foreach (IBinding bindingBelonData in updateBelonData.BindingBelonDatas)
+                    foreach (IBinding binding in updateBelonData.BindingBelonDatas)
                     {
-                        if (bindingBelonData is BindingBelonData bindingBelonDataCast)
+                        if (binding is BindingBelonData bindingBelonData)
                         {
-                            fields.AddRange(FillBindingBelonDataForUpdateBelonData(bindingBelonDataCast, updateBelonData, baseSeroid, field, ref counter));
+                            fields.AddRange(FillBindingBelonDataForUpdateBelonData(bindingBelonData, updateBelonData, baseSeroid, field, ref counter));
                         }
                         else
                         {
-                            if (bindingBelonData is RemoveBindingBelonData removeBindingBelonData)
+                            if (binding is RemoveBindingBelonData removeBindingBelonData)
                             {
                                 fields.AddRange(FillRemoveBindingBelonData(removeBindingBelonData,ref counter));
                             }
@@ -494,9 +494,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             }
 
             // Link removals are added after the entry's own remove.
-            foreach (RemoveBindingBelonData bindingBelonData in removeBelonData.BindingBelonDatas)
+            foreach (RemoveBindingBelonData removeBindingBelonData in removeBelonData.BindingBelonDatas)
             {
-                fields.AddRange(FillRemoveBindingBelonData(bindingBelonData, ref counter));
+                fields.AddRange(FillRemoveBindingBelonData(removeBindingBelonData, ref counter));
             }
 
             return fields;
