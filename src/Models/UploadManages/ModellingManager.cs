@@ -154,9 +154,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         // Marks field operations as created, and remove operations for entries and
                         // links as done, so they are not emitted again for later requests.
-                        if (ElementCacheManager.AddFieldCache.MapFieldUMKB.TryGetValue(fields[i],out AddFieldCacheElement createFieldCached))
+                        if (ElementCacheManager.AddFieldCache.MapFieldUMKB.TryGetValue(fields[i],out AddFieldCacheElement addFieldCached))
                         {
-                            createFieldCached.SetIsCreate(fields[i]);
+                            addFieldCached.SetIsCreate(fields[i]);
                         }
 
                         if(ElementCacheManager.RemoveBelonCache.MapFieldUMKBRemoveBelon.TryGetValue(fields[i],out RemoveBelonElement<RemoveBelonData> removeElement))
@@ -283,11 +283,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             // May replace changeBelonData with the cached instance. The caller sees the
             // replacement through the ref parameter.
-            changeBelonData = this.ElementCacheManager.CreateBelonCache.GetChangeBelonData(changeBelonData,out FieldsUMKB belonCached);
+            changeBelonData = this.ElementCacheManager.CreateBelonCache.GetChangeBelonData(changeBelonData,out FieldsUMKB cachedField);
 
-            if (belonCached!=null)
+            if (cachedField!=null)
             {
-                field = belonCached;
+                field = cachedField;
                 return fields;
             }
 
@@ -299,20 +299,20 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                 Belon baseSeroid = CacheContainer.GetSeroid(createBelonData.Lib);
                 if (baseSeroid != null)
                 {
-                    Belon defaultLibLevel = null;
+                    Belon libLevel = null;
                     // An explicit Level is looked up in the cached levels under the key
                     // LibId.GetULongId(911, level). Without a Level, the library's default level
                     // is used.
                     if(createBelonData.Level.HasValue)
                     {
-                        CacheContainer.Levels.TryGetValue(SMLite.Models.LibId.GetULongId(911, (uint)createBelonData.Level), out defaultLibLevel);
+                        CacheContainer.Levels.TryGetValue(SMLite.Models.LibId.GetULongId(911, (uint)createBelonData.Level), out libLevel);
                     }
                     else
                     {
-                        defaultLibLevel = CacheContainer.GetDefaultLibLevel(createBelonData.Lib);
+                        libLevel = CacheContainer.GetDefaultLibLevel(createBelonData.Lib);
                     }
 
-                    if (defaultLibLevel != null)
+                    if (libLevel != null)
                     {
                         // With an explicit Id the add operation carries that id. Otherwise the id
                         // is left to the service, and the response log is the only place it comes
@@ -327,18 +327,18 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                                 // field is passed on and nothing is added.
                                 if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent,ref counter,out FieldsUMKB belonAField));
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(), belonAField, ref counter, createBelonData.Code);
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent,ref counter,out FieldsUMKB parentField));
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, libLevel.IdB.Id.ToString(), parentField, ref counter, createBelonData.Code);
                                 }
                                 else if(createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, libLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                                 
                             }
                             else
                             {
-                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,createBelonData.Id.Value,defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code);
+                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,createBelonData.Id.Value,libLevel.IdB.Id.ToString(),ref counter, createBelonData.Code);
                             }
                         }
                         else
@@ -350,17 +350,17 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             {
                                 if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent, ref counter,out FieldsUMKB belonAField));
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(),belonAField ,ref counter, createBelonData.Code);
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent, ref counter,out FieldsUMKB parentField));
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, libLevel.IdB.Id.ToString(),parentField ,ref counter, createBelonData.Code);
                                 }
                                 else if (createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, libLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                             }
                             else
                             {
-                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code);
+                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,libLevel.IdB.Id.ToString(), ref counter, createBelonData.Code);
                             }
 
                         }
