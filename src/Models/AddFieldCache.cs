@@ -132,11 +132,11 @@ namespace UMUploadFormalizedData.Core.Models
 
         public Dictionary<FieldsUMKB, FieldData> MapFields { get; set; } = new Dictionary<FieldsUMKB, FieldData>();
 
-        public bool AddElementMapFields(FieldData FieldData, FieldsUMKB field)
+        public bool AddElementMapFields(FieldData fieldData, FieldsUMKB field)
         {
-            if (FieldDatas.Contains(FieldData))
+            if (FieldDatas.Contains(fieldData))
             {
-                MapFields.Add(field, FieldData);
+                MapFields.Add(field, fieldData);
                 return true;
             }
             return false;
@@ -163,11 +163,11 @@ namespace UMUploadFormalizedData.Core.Models
             return false;
         }
 
-        public bool IsEqual(ChangeBelonData changeBelonData, FieldData fielData)
+        public bool IsEqual(ChangeBelonData changeBelonData, FieldData fieldData)
         {
             if(changeBelonData is UpdateBelonData updateBelonData)
             {
-                if (updateBelonData.LibId.Lib == Pattern.Lib && updateBelonData.LibId.Id == Pattern.Id && PatternFieldData.IsEqualTo(fielData))
+                if (updateBelonData.LibId.Lib == Pattern.Lib && updateBelonData.LibId.Id == Pattern.Id && PatternFieldData.IsEqualTo(fieldData))
                 {
                     return true;
                 }
