@@ -39,21 +39,21 @@ namespace UMUploadFormalizedData.Core.Models
         /// </summary>
         public void AddFieldUMKB(FieldData fieldData, FieldsUMKB field)
         {
-            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCache))
+            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
             {
-                if (addFieldCache.AddElementMapFields(fieldData, field))
+                if (addFieldCacheElement.AddElementMapFields(fieldData, field))
                 {
                     // Dictionary.Add throws if the same field is linked twice.
-                    MapFieldUMKB.Add(field, addFieldCache);
+                    MapFieldUMKB.Add(field, addFieldCacheElement);
                 }
             }
         }
 
         public bool GetIsCreated(FieldData fieldData)
         {
-            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCache))
+            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
             {
-                return addFieldCache.GetIsCreated(fieldData);
+                return addFieldCacheElement.GetIsCreated(fieldData);
             }
             return false;
         }
@@ -68,33 +68,33 @@ namespace UMUploadFormalizedData.Core.Models
             {
                 foreach (var fieldData in updateBelonData.FieldDatas)
                 {
-                    AddFieldCacheElement addFieldCache = null;
+                    AddFieldCacheElement addFieldCacheElement = null;
                     foreach (var element in AddFieldCacheElements)
                     {
                         if (element.PatternFieldData.GetType() == fieldData.GetType())
                         {
                             if (element.IsEqual(updateBelonData, fieldData))
                             {
-                                addFieldCache = element;
+                                addFieldCacheElement = element;
                                 break;
                             }
                         }
                     }
 
-                    if (addFieldCache == null)
+                    if (addFieldCacheElement == null)
                     {
-                        addFieldCache = new AddFieldCacheElement
+                        addFieldCacheElement = new AddFieldCacheElement
                         {
                             Pattern = updateBelonData.LibId,
                             PatternFieldData = fieldData
                         };
-                        AddFieldCacheElements.Add(addFieldCache);
+                        AddFieldCacheElements.Add(addFieldCacheElement);
                     }
 
-                    addFieldCache.FieldDatas.Add(fieldData);
+                    addFieldCacheElement.FieldDatas.Add(fieldData);
                     // Each field-data instance may be cached only once; a second Add of the same
                     // key throws.
-                    MapFielData.Add(fieldData, addFieldCache);
+                    MapFielData.Add(fieldData, addFieldCacheElement);
                 }
                 // Recurses into bound concepts so nested updates are grouped too; a binding
                 // without a concept is skipped.

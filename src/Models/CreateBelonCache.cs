@@ -41,11 +41,11 @@ namespace UMUploadFormalizedData.Core.Models
 
         public void AddFieldUMKB(CreateBelonData createBelonData, FieldsUMKB field)
         {
-            if (MapCreateBelonData.TryGetValue(createBelonData, out CreateBelonCacheElement createBelonCache))
+            if (MapCreateBelonData.TryGetValue(createBelonData, out CreateBelonCacheElement createBelonCacheElement))
             {
-                if (createBelonCache.AddElementMapFields(createBelonData, field))
+                if (createBelonCacheElement.AddElementMapFields(createBelonData, field))
                 {
-                    MapFieldUMKB.Add(field, createBelonCache);
+                    MapFieldUMKB.Add(field, createBelonCacheElement);
                 }
             }
         }
@@ -59,9 +59,9 @@ namespace UMUploadFormalizedData.Core.Models
             fieldsUMKB = null;
             if (changeBelonData is CreateBelonData createBelonData)
             {
-                if (MapCreateBelonData.TryGetValue(createBelonData, out CreateBelonCacheElement createBelonCache))
+                if (MapCreateBelonData.TryGetValue(createBelonData, out CreateBelonCacheElement createBelonCacheElement))
                 {
-                    return createBelonCache.GetChangeBelonData(createBelonData, out fieldsUMKB);
+                    return createBelonCacheElement.GetChangeBelonData(createBelonData, out fieldsUMKB);
                 }
             }
             return changeBelonData;
