@@ -86,9 +86,9 @@ namespace UMUploadFormalizedData.Core.Models
 
         public bool GetIsRemove(RemoveBindingBelonData removeBindingBelonData)
         {
-            if (MapRemoveBindingData.TryGetValue(removeBindingBelonData, out RemoveBelonElement<RemoveBindingBelonData> removeBelonElement))
+            if (MapRemoveBindingData.TryGetValue(removeBindingBelonData, out RemoveBelonElement<RemoveBindingBelonData> removeBindingElement))
             {
-                return removeBelonElement.GetChangeBelonData(removeBindingBelonData);
+                return removeBindingElement.GetChangeBelonData(removeBindingBelonData);
             }
             return false;
         }
@@ -107,9 +107,9 @@ namespace UMUploadFormalizedData.Core.Models
                 {
                     // Bound concepts are searched recursively; binding removals are grouped on
                     // their own.
-                    if (binding is BindingBelonData bindingBelonData && bindingBelonData.Belon is IBelon belon2)
+                    if (binding is BindingBelonData bindingBelonData && bindingBelonData.Belon is IBelon belon)
                     {
-                        Add(belon2);
+                        Add(belon);
                     }
                     else if (binding is RemoveBindingBelonData removeBindingData)
                     {
@@ -117,9 +117,9 @@ namespace UMUploadFormalizedData.Core.Models
                     }
                 }
             }
-            else if(ibelon is IRemoveConceptData irc)
+            else if(ibelon is IRemoveConceptData removeConceptData)
             {
-                Add(irc);
+                Add(removeConceptData);
             }
         }
 
@@ -153,20 +153,20 @@ namespace UMUploadFormalizedData.Core.Models
                 {
                     // The cast in foreach throws if a binding on a removal is not a
                     // RemoveBindingBelonData.
-                    foreach (RemoveBindingBelonData binging in removeBelonData.BindingBelonDatas)
+                    foreach (RemoveBindingBelonData binding in removeBelonData.BindingBelonDatas)
                     {
-                        Add(binging);
+                        Add(binding);
                     }
                 }
             }
         }
 
-        private void Add(RemoveBindingBelonData belonB)
+        private void Add(RemoveBindingBelonData removeBindingData)
         {
             RemoveBelonElement<RemoveBindingBelonData> removeBindingElement = null;
             foreach (var element in RemoveBindingCacheElements)
             {
-                if (element.IsEqual(belonB))
+                if (element.IsEqual(removeBindingData))
                 {
                     removeBindingElement = element;
                     break;
@@ -177,24 +177,24 @@ namespace UMUploadFormalizedData.Core.Models
             {
                 removeBindingElement = new RemoveBelonElement<RemoveBindingBelonData>
                 {
-                    Pattern = belonB
+                    Pattern = removeBindingData
                 };
                 RemoveBindingCacheElements.Add(removeBindingElement);
             }
 
-            removeBindingElement.RemoveDatas.Add(belonB);
+            removeBindingElement.RemoveDatas.Add(removeBindingData);
             // A binding removal instance reached twice by different paths throws here.
-            MapRemoveBindingData.Add(belonB, removeBindingElement);
+            MapRemoveBindingData.Add(removeBindingData, removeBindingElement);
 
             // The bound concept of a removed binding is searched too: a change record is treated
             // as a new top-level record, otherwise a removal is grouped directly.
-            if (belonB.Belon is ChangeBelonData changeBelon)
+            if (removeBindingData.Belon is ChangeBelonData changeBelon)
             {
                 this.Add((IBelon)changeBelon);
             }
             else
             {
-                if(belonB.Belon is IRemoveConceptData remove)
+                if(removeBindingData.Belon is IRemoveConceptData remove)
                 {
                     this.Add(remove);
                 }
