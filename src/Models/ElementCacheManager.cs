@@ -33,11 +33,11 @@ namespace UMUploadFormalizedData.Core.Models
         /// </summary>
         public void FillCaches(Dictionary<ulong, IBelon> ibelons)
         {
-            foreach (var element in ibelons.Keys)
+            foreach (var key in ibelons.Keys)
             {
-                foreach (var cacheElement in Caches)
+                foreach (var cache in Caches)
                 {
-                    cacheElement.FillCache(ibelons[element]);
+                    cache.FillCache(ibelons[key]);
                 }
             }
         }
