@@ -17,12 +17,12 @@ namespace UMUploadFormalizedData.Core.Models
         Dictionary<FieldsUMKB, TRemove> MapFields { get; set; } = new Dictionary<FieldsUMKB, TRemove>();
 
         public TRemove Pattern { get; set; }
-        public bool AddElementMapFields(TRemove removeBelonData, FieldsUMKB field)
+        public bool AddElementMapFields(TRemove removeData, FieldsUMKB field)
         {
-            if (RemoveDatas.Contains(removeBelonData))
+            if (RemoveDatas.Contains(removeData))
             {
                 // Throws if the field is already mapped, so each field maps to one record only.
-                MapFields.Add(field, removeBelonData);
+                MapFields.Add(field, removeData);
                 return true;
             }
             return false;
@@ -37,10 +37,10 @@ namespace UMUploadFormalizedData.Core.Models
             }
         }
 
-        public bool GetChangeBelonData(TRemove removeBelonData)
+        public bool GetChangeBelonData(TRemove removeData)
         {
             // True only for members of this group after a mapped field has been flagged.
-            if (RemoveDatas.Contains(removeBelonData) && IsRemoved)
+            if (RemoveDatas.Contains(removeData) && IsRemoved)
             {
 
                 return true;
@@ -48,10 +48,10 @@ namespace UMUploadFormalizedData.Core.Models
             }
             return false;
         }
-        public bool IsEqual(TRemove removeBelonData)
+        public bool IsEqual(TRemove removeData)
         {
             // Throws when Pattern has not been set.
-            if (Pattern.IsEqualTo(removeBelonData))
+            if (Pattern.IsEqualTo(removeData))
             {
                 return true;
             }
