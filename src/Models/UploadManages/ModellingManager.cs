@@ -857,7 +857,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
         /// InvalidOperationException here. The nesting stops at this level: links inside this link
         /// are not processed.
         /// </summary>
-        private List<FieldsUMKB> FillBindingBelonDataForBindingBelonData(BindingBelonData bindingBelonData, BindingBelonData owner, Belon baseSeroid, FieldsUMKB belonAField, ref int counter)
+        private List<FieldsUMKB> FillBindingBelonDataForBindingBelonData(BindingBelonData bindingBelonData, BindingBelonData owner, Belon ownerBeloid, FieldsUMKB belonAField, ref int counter)
         {
             List<FieldsUMKB> fields = new List<FieldsUMKB>();
 
@@ -896,7 +896,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                        if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                        if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
@@ -940,7 +940,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                        if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                        if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
@@ -986,7 +986,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                     bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                    if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                    if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                     {
                         if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                         {
