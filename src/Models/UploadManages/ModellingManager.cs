@@ -121,17 +121,17 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                     // and then the list. The exception ends the whole loop, so later requests are
                     // not sent and the partial result dictionary is not returned. Requests already
                     // sent keep their cache updates.
-                    if(modeling.Alert!=null && ((UMKBRequests.Models.API.Semantic.Alert)modeling.Alert).code!=200)
+                    if(modeling.Alert!=null && modeling.Alert.code!=200)
                     {
-                        throw new Exception( ((UMKBRequests.Models.API.Semantic.Alert)modeling.Alert).message);
+                        throw new Exception( modeling.Alert.message);
                     }
                     else if(modeling.Alerts!=null && modeling.Alerts.Count > 0)
                     {
                         foreach(var alert in modeling.Alerts)
                         {
-                            if(((UMKBRequests.Models.API.Semantic.Alert)alert).code!=200)
+                            if(alert.code!=200)
                             {
-                                throw new Exception(((UMKBRequests.Models.API.Semantic.Alert)alert).message);
+                                throw new Exception(alert.message);
                             }
                         }
                     }
@@ -154,9 +154,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         // Marks field operations as created, and remove operations for entries and
                         // links as done, so they are not emitted again for later requests.
-                        if (ElementCacheManager.AddFieldCache.MapFieldUMKB.TryGetValue(fields[i],out AddFieldCacheElement createFieldCached))
+                        if (ElementCacheManager.AddFieldCache.MapFieldUMKB.TryGetValue(fields[i],out AddFieldCacheElement addFieldCached))
                         {
-                            createFieldCached.SetIsCreate(fields[i]);
+                            addFieldCached.SetIsCreate(fields[i]);
                         }
 
                         if(ElementCacheManager.RemoveBelonCache.MapFieldUMKBRemoveBelon.TryGetValue(fields[i],out RemoveBelonElement<RemoveBelonData> removeElement))
@@ -241,7 +241,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             return UploadAction<ResponseModeling>(GetResponseModeling);
         }
 
-        private ResponseModeling GetResponseModeling(ResponseModeling responseModeling,FieldsUMKB field, List<FieldsUMKB> fields, IBelon changeBelonData)
+        private ResponseModeling GetResponseModeling(ResponseModeling responseModeling,FieldsUMKB field, List<FieldsUMKB> fields, IBelon ibelon)
         {
             return responseModeling;
         }
@@ -283,11 +283,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             // May replace changeBelonData with the cached instance. The caller sees the
             // replacement through the ref parameter.
-            changeBelonData = this.ElementCacheManager.CreateBelonCache.GetChangeBelonData(changeBelonData,out FieldsUMKB belonCached);
+            changeBelonData = this.ElementCacheManager.CreateBelonCache.GetChangeBelonData(changeBelonData,out FieldsUMKB cachedField);
 
-            if (belonCached!=null)
+            if (cachedField!=null)
             {
-                field = belonCached;
+                field = cachedField;
                 return fields;
             }
 
@@ -299,20 +299,20 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                 Belon baseSeroid = CacheContainer.GetSeroid(createBelonData.Lib);
                 if (baseSeroid != null)
                 {
-                    Belon defaultLibLevel = null;
+                    Belon libLevel = null;
                     // An explicit Level is looked up in the cached levels under the key
                     // LibId.GetULongId(911, level). Without a Level, the library's default level
                     // is used.
                     if(createBelonData.Level.HasValue)
                     {
-                        CacheContainer.Levels.TryGetValue(SMLite.Models.LibId.GetULongId(911, (uint)createBelonData.Level), out defaultLibLevel);
+                        CacheContainer.Levels.TryGetValue(SMLite.Models.LibId.GetULongId(911, (uint)createBelonData.Level), out libLevel);
                     }
                     else
                     {
-                        defaultLibLevel = CacheContainer.GetDefaultLibLevel(createBelonData.Lib);
+                        libLevel = CacheContainer.GetDefaultLibLevel(createBelonData.Lib);
                     }
 
-                    if (defaultLibLevel != null)
+                    if (libLevel != null)
                     {
                         // With an explicit Id the add operation carries that id. Otherwise the id
                         // is left to the service, and the response log is the only place it comes
@@ -325,20 +325,20 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                                 // are added ahead of the child's add so the parent comes earlier
                                 // in the batch. If the parent is already cached, only its cached
                                 // field is passed on and nothing is added.
-                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParrent)
+                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParrent,ref counter,out FieldsUMKB belonAField));
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(), belonAField, ref counter, createBelonData.Code);
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent,ref counter,out FieldsUMKB parentField));
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, libLevel.IdB.Id.ToString(), parentField, ref counter, createBelonData.Code);
                                 }
-                                else if(createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParrent)
+                                else if(createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParrent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, createBelonData.Id.Value, libLevel.IdB.Id.ToString(),ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                                 
                             }
                             else
                             {
-                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,createBelonData.Id.Value,defaultLibLevel.IdB.Id.ToString(),ref counter, createBelonData.Code);
+                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,createBelonData.Id.Value,libLevel.IdB.Id.ToString(),ref counter, createBelonData.Code);
                             }
                         }
                         else
@@ -348,19 +348,19 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             // below.
                             if (createBelonData.Parrent != null)
                             {
-                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParrent)
+                                if (createBelonData.Parrent.Belon is ChangeBelonData changeBelonDataParent)
                                 {
-                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParrent, ref counter,out FieldsUMKB belonAField));
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(),belonAField ,ref counter, createBelonData.Code);
+                                    fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonDataParent, ref counter,out FieldsUMKB parentField));
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, libLevel.IdB.Id.ToString(),parentField ,ref counter, createBelonData.Code);
                                 }
-                                else if (createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParrent)
+                                else if (createBelonData.Parrent.Belon is UMUploadFormalizedData.Model.Models.Extension.LibId libIdParent)
                                 {
-                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParrent.Id.ToString());
+                                    field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib, libLevel.IdB.Id.ToString(), ref counter, createBelonData.Code, null, null, null, null, libIdParent.Id.ToString());
                                 }
                             }
                             else
                             {
-                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,defaultLibLevel.IdB.Id.ToString(), ref counter, createBelonData.Code);
+                                field = _umkbFieldExtension.AddBelon("add", (int)createBelonData.Mode, createBelonData.Lib,libLevel.IdB.Id.ToString(), ref counter, createBelonData.Code);
                             }
 
                         }
@@ -422,15 +422,15 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                     // Link entries of other kinds than a link or a link removal are ignored. Here
                     // the field passed on is still null, because an update has no add operation of
                     // its own; the update is identified by its LibId instead.
-                    foreach (IBinding bindingBelonData in updateBelonData.BindingBelonDatas)
+                    foreach (IBinding binding in updateBelonData.BindingBelonDatas)
                     {
-                        if (bindingBelonData is BindingBelonData bindingBelonDataCast)
+                        if (binding is BindingBelonData bindingBelonData)
                         {
-                            fields.AddRange(FillBindingBelonDataForUpdateBelonData(bindingBelonDataCast, updateBelonData, baseSeroid, field, ref counter));
+                            fields.AddRange(FillBindingBelonDataForUpdateBelonData(bindingBelonData, updateBelonData, baseSeroid, field, ref counter));
                         }
                         else
                         {
-                            if (bindingBelonData is RemoveBindingBelonData removeBindingBelonData)
+                            if (binding is RemoveBindingBelonData removeBindingBelonData)
                             {
                                 fields.AddRange(FillRemoveBindingBelonData(removeBindingBelonData,ref counter));
                             }
@@ -494,9 +494,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             }
 
             // Link removals are added after the entry's own remove.
-            foreach (RemoveBindingBelonData bindingBelonData in removeBelonData.BindingBelonDatas)
+            foreach (RemoveBindingBelonData removeBindingBelonData in removeBelonData.BindingBelonDatas)
             {
-                fields.AddRange(FillRemoveBindingBelonData(bindingBelonData, ref counter));
+                fields.AddRange(FillRemoveBindingBelonData(removeBindingBelonData, ref counter));
             }
 
             return fields;
@@ -522,9 +522,9 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
             if (belon is ChangeBelonData changeBelonData)
             {
                 // The target's operations are added before the link so that the link follows them
-                // in the batch. belonAField2 is null when the target is an update, and cached when
+                // in the batch. belonBField is null when the target is an update, and cached when
                 // the target was already built.
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if(changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -556,11 +556,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             // overload is used instead of the base one.
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -574,16 +574,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if(changeBelonData is UpdateBelonData updateBelonData2)
+                else if(changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(createBelonData.Lib, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -604,11 +604,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             {
                                 // For an update target, the target is identified by the request
                                 // itself, since it has no add operation.
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                            
                             fields.Add(beloidField);
@@ -698,7 +698,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             if (belon is ChangeBelonData changeBelonData)
             {
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if (changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -730,11 +730,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                             {
                                 // Argument order is source first, target second: the updated
                                 // entry, then the created target's operation.
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonAField2,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonBField,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonAField2,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, belonBField,ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -746,16 +746,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if (changeBelonData is UpdateBelonData updateBelonData2)
+                else if (changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(updateBelonData.LibId.Lib, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -774,11 +774,11 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, updateBelonData, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -857,7 +857,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
         /// InvalidOperationException here. The nesting stops at this level: links inside this link
         /// are not processed.
         /// </summary>
-        private List<FieldsUMKB> FillBindingBelonDataForBindingBelonData(BindingBelonData bindingBelonData, BindingBelonData owner, Belon baseSeroid, FieldsUMKB belonAField, ref int counter)
+        private List<FieldsUMKB> FillBindingBelonDataForBindingBelonData(BindingBelonData bindingBelonData, BindingBelonData owner, Belon ownerBeloid, FieldsUMKB belonAField, ref int counter)
         {
             List<FieldsUMKB> fields = new List<FieldsUMKB>();
 
@@ -868,7 +868,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
             if (belon is ChangeBelonData changeBelonData)
             {
-                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonAField2));
+                fields.AddRange(FillFieldsWithChangeBelonDatas(ref changeBelonData, ref counter, out FieldsUMKB belonBField));
 
                 if (changeBelonData is CreateBelonData createBelonDataBelon)
                 {
@@ -896,15 +896,15 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                        if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                        if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonAField2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, belonBField, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -916,16 +916,16 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                         }
                     }
                 }
-                else if (changeBelonData is UpdateBelonData updateBelonData2)
+                else if (changeBelonData is UpdateBelonData updateBelonDataB)
                 {
                     Belon ontologyTool = null;
                     if (bindingBelonData.Lib.HasValue)
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonData2.LibId.Lib, bindingBelonData.Lib.Value);
+                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonDataB.LibId.Lib, bindingBelonData.Lib.Value);
                     }
                     else
                     {
-                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonData2.LibId.Lib);
+                        ontologyTool = CacheContainer.GetOntologyTool(owner.Lib.Value, updateBelonDataB.LibId.Lib);
                     }
 
                     if (ontologyTool != null)
@@ -940,15 +940,15 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                         bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                        if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                        if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                         {
                             if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                             {
-                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = updateBindingBelonDataBelon.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
                             else
                             {
-                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonData2, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
+                                beloidField = bindingBelonData.GetEdge(_umkbFieldExtension, beloidBelon, bindingType, belonAField, updateBelonDataB, ref counter, valueALib, valueBLib, valueCLib, valueDLib);
                             }
 
                             fields.Add(beloidField);
@@ -986,7 +986,7 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
 
                     bindingBelonData.GetBindingBelonDataValueABCD(CacheContainer, ontologyTool, ref valueALib, ref valueBLib, ref valueCLib, ref valueDLib);
 
-                    if (beloidBelon != null && baseSeroid != null && bindingType != null)
+                    if (beloidBelon != null && ownerBeloid != null && bindingType != null)
                     {
                         if (bindingBelonData is UpdateBindingBelonData updateBindingBelonDataBelon)
                         {
