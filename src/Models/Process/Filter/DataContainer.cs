@@ -33,29 +33,29 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
 			{
 				// The container is created lazily inside the loop, so a record with no fields gets
 				// no Fields entry.
-				if (!Fields.TryGetValue(updateBelonDataDatas, out var v))
+				if (!Fields.TryGetValue(updateBelonDataDatas, out var fieldsContainer))
 				{
-					Fields.Add(updateBelonDataDatas, v = new FieldsContainer());
+					Fields.Add(updateBelonDataDatas, fieldsContainer = new FieldsContainer());
 				}
 				switch (field)
 				{
 					case DateField dateField:
-						v.DateFields.Add(dateField);
+						fieldsContainer.DateFields.Add(dateField);
 						break;
 					case ValueField valueField:
-						v.ValueFields.Add(valueField);
+						fieldsContainer.ValueFields.Add(valueField);
 						break;
 					case DoubleField doubleField:
-						v.DoubleFields.Add(doubleField);
+						fieldsContainer.DoubleFields.Add(doubleField);
 						break;
 					case BooleanField booleanField:
-						v.BooleanFields.Add(booleanField);
+						fieldsContainer.BooleanFields.Add(booleanField);
 						break;
 					case VarCharField varCharField:
-						v.VarCharFields.Add(varCharField);
+						fieldsContainer.VarCharFields.Add(varCharField);
 						break;
 					case DescriptionField descriptionField:
-						v.DescriptionFields.Add(descriptionField);
+						fieldsContainer.DescriptionFields.Add(descriptionField);
 						break;
 				}
 			}
