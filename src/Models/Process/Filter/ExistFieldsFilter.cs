@@ -62,9 +62,9 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
 
             if (changeBelonData.BindingBelonDatas.Count > 0)
             {
-                foreach (BindingBelonData bindingBelondata in changeBelonData.BindingBelonDatas.OfType<BindingBelonData>())
+                foreach (BindingBelonData bindingBelonData in changeBelonData.BindingBelonDatas.OfType<BindingBelonData>())
                 {
-                    if (bindingBelondata.Belon is ChangeBelonData changeBindingBelonData)
+                    if (bindingBelonData.Belon is ChangeBelonData changeBindingBelonData)
                     {
                         updateBelonDatas.AddRange(GetUpdateBelonDatas(changeBindingBelonData));
                     }
@@ -73,9 +73,9 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
 
             if (changeBelonData.Parrent != null)
             {
-                if (changeBelonData.Parrent.Belon is ChangeBelonData changeParrentBelonData)
+                if (changeBelonData.Parrent.Belon is ChangeBelonData changeParentBelonData)
                 {
-                    updateBelonDatas.AddRange(GetUpdateBelonDatas(changeParrentBelonData));
+                    updateBelonDatas.AddRange(GetUpdateBelonDatas(changeParentBelonData));
                 }
             }
 
@@ -131,16 +131,16 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                         // Only unchanged links pointing at a record that already exists are
                         // checked. A link to a record created in this same upload has nothing
                         // stored to compare with.
-                        if (bindingBelonData is BindingBelonData standartBindingBelonData
-                            && standartBindingBelonData.Mode == UMUploadFormalizedData.Model.Models.Enums.BelonDataMode.NotChange
-                            && !(standartBindingBelonData.Belon is CreateBelonData)
-                            && standartBindingBelonData.FieldDatas.Count > 0)
+                        if (bindingBelonData is BindingBelonData standardBindingBelonData
+                            && standardBindingBelonData.Mode == UMUploadFormalizedData.Model.Models.Enums.BelonDataMode.NotChange
+                            && !(standardBindingBelonData.Belon is CreateBelonData)
+                            && standardBindingBelonData.FieldDatas.Count > 0)
                         {
                             dataContainer.Add(
                                 new BindingBelonDataDatas
                                 {
                                     UpdateBelonData = updateBelonData,
-                                    BindingBelonData = standartBindingBelonData
+                                    BindingBelonData = standardBindingBelonData
                                 });
                         }
                     }
@@ -170,13 +170,13 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                             {
                                 Belon semanticTool = _uploader.CacheContainer.GetBindingType(belon);
 
-                                if (!dataContainer.BindingTypes.TryGetValue(lib, out List<ushort> indexs))
-                                    dataContainer.BindingTypes.Add(lib, indexs = new List<ushort>());
+                                if (!dataContainer.BindingTypes.TryGetValue(lib, out List<ushort> bindingTypes))
+                                    dataContainer.BindingTypes.Add(lib, bindingTypes = new List<ushort>());
 
                                 // The binding type id is cast to ushort. Ids above 65535 would
                                 // wrap around.
-                                if (!indexs.Contains((ushort)semanticTool.IdB.Id))
-                                    indexs.Add((ushort)semanticTool.IdB.Id);
+                                if (!bindingTypes.Contains((ushort)semanticTool.IdB.Id))
+                                    bindingTypes.Add((ushort)semanticTool.IdB.Id);
                             }
                         }
                     }
@@ -186,11 +186,11 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                         {
                             Belon semanticTool = _uploader.CacheContainer.GetBindingType(belon);
 
-                            if (!dataContainer.BindingTypes.TryGetValue(lib, out List<ushort> indexs))
-                                dataContainer.BindingTypes.Add(lib, indexs = new List<ushort>());
+                            if (!dataContainer.BindingTypes.TryGetValue(lib, out List<ushort> bindingTypes))
+                                dataContainer.BindingTypes.Add(lib, bindingTypes = new List<ushort>());
 
-                            if (!indexs.Contains((ushort)semanticTool.IdB.Id))
-                                indexs.Add((ushort)semanticTool.IdB.Id);
+                            if (!bindingTypes.Contains((ushort)semanticTool.IdB.Id))
+                                bindingTypes.Add((ushort)semanticTool.IdB.Id);
                         }
                     }
                 }
@@ -278,11 +278,11 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
             // fields are not compared and stay in the upload unchanged.
             foreach (var idB in dataContainer.BindingBelonDatas.Keys)
             {
-                foreach (var bindingBelondata in dataContainer.BindingBelonDatas[idB])
+                foreach (var bindingBelonData in dataContainer.BindingBelonDatas[idB])
                 {
-                    if (bindingBelondata._LibId == null)
+                    if (bindingBelonData._LibId == null)
                     {
-                        dataContainer.Remove(bindingBelondata);
+                        dataContainer.Remove(bindingBelonData);
                     }
                 }
             }
@@ -309,10 +309,10 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                 #region Формирование реквестной карты fields
 
                 // Owners with the same key are grouped so one request entry serves them all.
-                if (!map.TryGetValue(updateBelonDatas.LibId.ULongId, out List<UpdateBelonDataDatas> updateBelonDatass))
-                    map.Add(updateBelonDatas.LibId.ULongId, updateBelonDatass = new List<UpdateBelonDataDatas>());
+                if (!map.TryGetValue(updateBelonDatas.LibId.ULongId, out List<UpdateBelonDataDatas> keyOwners))
+                    map.Add(updateBelonDatas.LibId.ULongId, keyOwners = new List<UpdateBelonDataDatas>());
 
-                updateBelonDatass.Add(updateBelonDatas);
+                keyOwners.Add(updateBelonDatas);
 
                 #endregion
 
@@ -485,9 +485,9 @@ namespace UMUploadFormalizedData.Core.Models.Process.Filter
                     // This path runs only when the local first value parses as a double and the
                     // base holds a first value. Otherwise the field counts as different and is
                     // kept.
-                    if (responseField.Value1 != null && double.TryParse(checkField.Value.Value_1, out double vvvv))
+                    if (responseField.Value1 != null && double.TryParse(checkField.Value.Value_1, out double checkValue1))
                     {
-                        var value = _uploader.Converter.Convert(mLibId.ULongId, LibId.GetULongId(responseField.Lib1.Value, responseField.Id1.Value),vvvv);
+                        var value = _uploader.Converter.Convert(mLibId.ULongId, LibId.GetULongId(responseField.Lib1.Value, responseField.Id1.Value),checkValue1);
 
                         // A null conversion result means no match, so the field is still sent.
                         if (value != null && value.Value == responseField.Value1.Value)
