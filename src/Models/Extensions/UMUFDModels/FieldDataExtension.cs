@@ -22,7 +22,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         /// Otherwise it returns a one-element list and records the creation in addFieldCache.
         /// counter is passed by ref only to the value-field builder.
         /// </summary>
-        public static List<FieldsUMKB> GetFields(this FieldData fieldData, CacheContainer CacheContainer,
+        public static List<FieldsUMKB> GetFields(this FieldData fieldData, CacheContainer cacheContainer,
             AddFieldCache addFieldCache,
             UMKBFieldExtension _umkbFieldExtension, Belon seroid, FieldsUMKB belonField,
             ref int counter)
@@ -44,11 +44,11 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
 
             // Может попасть в кеш полей
             if (fieldData.ULongId == null ||
-                !(CacheContainer.Fields.TryGetValue(fieldData.ULongId.Value, out field) &
-                CacheContainer.FieldCodes.TryGetValue(fieldData.ULongId.Value, out fieldCode)))
+                !(cacheContainer.Fields.TryGetValue(fieldData.ULongId.Value, out field) &
+                cacheContainer.FieldCodes.TryGetValue(fieldData.ULongId.Value, out fieldCode)))
             {
                 // Может попасть по поисковой выборке 
-                if (CacheContainer.GetField(fieldData.Code, ref field))
+                if (cacheContainer.GetField(fieldData.Code, ref field))
                 {
                     // A field found by search is written under the uploaded code, not under a
                     // cached code.
@@ -58,7 +58,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
 
             // All three conditions are needed. A resolved schema entry, a non-empty code and
             // membership in the seroid must all hold before anything is written.
-            if (field != null && !string.IsNullOrEmpty(fieldCode) && CacheContainer.CheckContainsFieldInSeroid(field, seroid))
+            if (field != null && !string.IsNullOrEmpty(fieldCode) && cacheContainer.CheckContainsFieldInSeroid(field, seroid))
             {
                 // Тут запишем double
                 if (field.Level == 32)
@@ -114,9 +114,9 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                     if (fieldData is ValueField valueField)
                     {
                         string lib1 = null;
-                        string libId1 = null;
+                        string id1 = null;
                         string lib2 = null;
-                        string libId2 = null;
+                        string id2 = null;
                         string value1 = null;
                         string value2 = null;
                         string value3 = null;
@@ -127,13 +127,13 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                         if (valueField.Value.Lib_1 != null)
                         {
                             lib1 = valueField.Value.Lib_1.ConceptLib.ToString();
-                            libId1 = valueField.Value.Lib_1.ConceptId.ToString();
+                            id1 = valueField.Value.Lib_1.ConceptId.ToString();
                         }
 
                         if (valueField.Value.Lib_2 != null)
                         {
                             lib2 = valueField.Value.Lib_2.ConceptLib.ToString();
-                            libId2 = valueField.Value.Lib_2.ConceptId.ToString();
+                            id2 = valueField.Value.Lib_2.ConceptId.ToString();
                         }
 
                         // Blank or whitespace-only values are sent as null, not as empty strings.
@@ -165,7 +165,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                         newField = _umkbFieldExtension.AddValueField(belonField, fieldCode, 
                             relDataType, (int) fieldData.Mode,
                             ref counter, valueField.Value.Column.ToString(), valueField.Value.Row.ToString(), 
-                            lib1, libId1, lib2, libId2, value1, value2, value3, value4);
+                            lib1, id1, lib2, id2, value1, value2, value3, value4);
                     }
                 }
                 // Тут Описания НМПП
@@ -193,7 +193,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
         /// Same flow as the overload above, but every record is attached to the master entry
         /// libId.Id in library libId.Lib instead of to a parent field.
         /// </summary>
-        public static List<FieldsUMKB> GetFields(this FieldData fieldData, CacheContainer CacheContainer,
+        public static List<FieldsUMKB> GetFields(this FieldData fieldData, CacheContainer cacheContainer,
             AddFieldCache addFieldCache,
             UMKBFieldExtension _umkbFieldExtension, Belon seroid, LibId libId,
             ref int counter)
@@ -211,17 +211,17 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
 
             // Может попасть в кеш полей
             if (fieldData.ULongId == null ||
-                !(CacheContainer.Fields.TryGetValue(fieldData.ULongId.Value, out field) &
-                CacheContainer.FieldCodes.TryGetValue(fieldData.ULongId.Value, out fieldCode)))
+                !(cacheContainer.Fields.TryGetValue(fieldData.ULongId.Value, out field) &
+                cacheContainer.FieldCodes.TryGetValue(fieldData.ULongId.Value, out fieldCode)))
             {
                 // Может попасть по поисковой выборке 
-                if (CacheContainer.GetField(fieldData.Code, ref field))
+                if (cacheContainer.GetField(fieldData.Code, ref field))
                 {
                     fieldCode = fieldData.Code;
                 }
             }
 
-            if (field != null && !string.IsNullOrEmpty(fieldCode) && CacheContainer.CheckContainsFieldInSeroid(field, seroid))
+            if (field != null && !string.IsNullOrEmpty(fieldCode) && cacheContainer.CheckContainsFieldInSeroid(field, seroid))
             {
                 // Тут запишем double
                 if (field.Level == 32)
@@ -274,9 +274,9 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                     if (fieldData is ValueField valueField)
                     {
                         string lib1 = null;
-                        string libId1 = null;
+                        string id1 = null;
                         string lib2 = null;
-                        string libId2 = null;
+                        string id2 = null;
                         string value1 = null;
                         string value2 = null;
                         string value3 = null;
@@ -286,13 +286,13 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                         if (valueField.Value.Lib_1 != null)
                         {
                             lib1 = valueField.Value.Lib_1.ConceptLib.ToString();
-                            libId1 = valueField.Value.Lib_1.ConceptId.ToString();
+                            id1 = valueField.Value.Lib_1.ConceptId.ToString();
                         }
 
                         if (valueField.Value.Lib_2 != null)
                         {
                             lib2 = valueField.Value.Lib_2.ConceptLib.ToString();
-                            libId2 = valueField.Value.Lib_2.ConceptId.ToString();
+                            id2 = valueField.Value.Lib_2.ConceptId.ToString();
                         }
 
                         // Whitespace-only values are sent as null.
@@ -321,7 +321,7 @@ namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
                         // In this overload, column and row come last, after the four values.
                         newField = _umkbFieldExtension.AddValueFieldMasterId(libId.Id, libId.Lib, fieldCode, 
                             relDataType, (int) fieldData.Mode,
-                            ref counter, lib1, libId1, lib2, libId2, value1, value2, value3, value4, valueField.Value.Column.ToString(), valueField.Value.Row.ToString());
+                            ref counter, lib1, id1, lib2, id2, value1, value2, value3, value4, valueField.Value.Column.ToString(), valueField.Value.Row.ToString());
                     }
                 }
 
