@@ -121,17 +121,17 @@ namespace UMUploadFormalizedData.Core.Models.UploadManages
                     // and then the list. The exception ends the whole loop, so later requests are
                     // not sent and the partial result dictionary is not returned. Requests already
                     // sent keep their cache updates.
-                    if(modeling.Alert!=null && modeling.Alert.code!=200)
+                    if(modeling.Alert!=null && ((UMKBRequests.Models.API.Semantic.Alert)modeling.Alert).code!=200)
                     {
-                        throw new Exception( modeling.Alert.message);
+                        throw new Exception( ((UMKBRequests.Models.API.Semantic.Alert)modeling.Alert).message);
                     }
                     else if(modeling.Alerts!=null && modeling.Alerts.Count > 0)
                     {
                         foreach(var alert in modeling.Alerts)
                         {
-                            if(alert.code!=200)
+                            if(((UMKBRequests.Models.API.Semantic.Alert)alert).code!=200)
                             {
-                                throw new Exception(alert.message);
+                                throw new Exception(((UMKBRequests.Models.API.Semantic.Alert)alert).message);
                             }
                         }
                     }
