@@ -19,7 +19,7 @@ namespace UMUploadFormalizedData.Core.Models
         public List<AddFieldCacheElement> AddFieldCacheElements { get; set; }
             = new List<AddFieldCacheElement>();
 
-        public Dictionary<FieldData, AddFieldCacheElement> MapFielData { get; set; }
+        public Dictionary<FieldData, AddFieldCacheElement> MapFieldData { get; set; }
             = new Dictionary<FieldData, AddFieldCacheElement>();
 
         public Dictionary<FieldsUMKB, AddFieldCacheElement> MapFieldUMKB { get; set; }
@@ -39,7 +39,7 @@ namespace UMUploadFormalizedData.Core.Models
         /// </summary>
         public void AddFieldUMKB(FieldData fieldData, FieldsUMKB field)
         {
-            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
+            if (MapFieldData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
             {
                 if (addFieldCacheElement.AddElementMapFields(fieldData, field))
                 {
@@ -51,7 +51,7 @@ namespace UMUploadFormalizedData.Core.Models
 
         public bool GetIsCreated(FieldData fieldData)
         {
-            if (MapFielData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
+            if (MapFieldData.TryGetValue(fieldData, out AddFieldCacheElement addFieldCacheElement))
             {
                 return addFieldCacheElement.GetIsCreated(fieldData);
             }
@@ -94,7 +94,7 @@ namespace UMUploadFormalizedData.Core.Models
                     addFieldCacheElement.FieldDatas.Add(fieldData);
                     // Each field-data instance may be cached only once; a second Add of the same
                     // key throws.
-                    MapFielData.Add(fieldData, addFieldCacheElement);
+                    MapFieldData.Add(fieldData, addFieldCacheElement);
                 }
                 // Recurses into bound concepts so nested updates are grouped too; a binding
                 // without a concept is skipped.

@@ -8,7 +8,7 @@ using UMUploadFormalizedData.Model.Models;
 
 namespace UMUploadFormalizedData.Core.Models.Extensions.UMUFDModels
 {
-    public static class BindingBelonDataExntension
+    public static class BindingBelonDataExtension
     {
         /// <summary>
         /// Fixed en-US culture so doubles are written with a '.' decimal separator whatever the
